@@ -27,7 +27,7 @@ namespace JalnoRia
         //
         // helper functions
         //
-        public void Connect(bool secure)
+        public void Connect(bool secure = true)
         {
 
             try
@@ -43,7 +43,7 @@ namespace JalnoRia
             }
         }
 
-        public void Close(bool secure)
+        public void Close(bool secure = true)
         {
             try
             {
@@ -110,7 +110,7 @@ namespace JalnoRia
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
             packet.cmd = 68;
-            packet.tag = (UInt16)0;
+            packet.tag = 0;
             packet.msb_packet_length = 0;
             // Fixed at 8, the two int fields after the header, rather than computed from the
             // struct size.

@@ -395,6 +395,13 @@ namespace JalnoRia
             MODELER_LOCKED = 8,
             MODELER_PRE_BUILD = 9,
             MODELER_POST_BUILD = 10,
+            MODELER_ABORTED = 11,
+            MODELER_DOOR_OPEN,
+            MODELER_COOLING,
+            MODELER_MOVE_Z,
+            MODELER_CHANGE_CUTTER_BAR,
+            MODELER_MATERIAL_CHANGE,
+            MODELER_CHANGEMATERIAL_PROMPT,
 
             MODELER_COMM_ERROR = 90,
             MODELER_UNKNOWN_STATE = 91
@@ -465,7 +472,8 @@ namespace JalnoRia
         };
 
         /// <summary>
-        /// Implicitly numbered 0 to 5; the order of the members sets their values.
+        /// Implicitly numbered 0 to 6; the order of the members sets their values. ALL names every
+        /// queue together and is never polled on its own.
         /// </summary>
         public enum PRINT_QUEUE_TYPES
         {
@@ -474,7 +482,8 @@ namespace JalnoRia
             BUILDING,
             BUILD_LOG,
             BUILD_LAST,
-            MOVED
+            MOVED,
+            ALL
         };
         public enum PLATFORM_KEYS
         {

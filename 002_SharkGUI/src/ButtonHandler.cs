@@ -37,7 +37,7 @@ namespace SharkGUI
                 try
                 {
                     clientCommunication.Connect(false);
-                    clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.go_online);
+                    clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_ONLINE);
                 }
                 catch (Exception ex)
                 {
@@ -69,7 +69,7 @@ namespace SharkGUI
                 try
                 {
                     clientCommunication.Connect(false);
-                    clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.system_warmup);
+                    clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_WARMUP);
                 }
                 catch (Exception ex)
                 {
@@ -99,7 +99,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.go_offline);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_OFFLINE);
             }
             catch (Exception ex)
             {
@@ -124,7 +124,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.Abort);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_ABORT);
             }
             catch (Exception ex)
             {
@@ -148,7 +148,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.RepeatLastJob);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_REPEAT_JOB);
             }
             catch (Exception ex)
             {
@@ -169,7 +169,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.Pause);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_PAUSE);
             }
             catch (Exception ex)
             {
@@ -190,7 +190,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.Resume);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_CONTINUE);
             }
             catch (Exception ex)
             {
@@ -215,7 +215,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.Yes);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_YES);
             }
             catch (Exception ex)
             {
@@ -236,7 +236,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.No);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_NO);
             }
             catch (Exception ex)
             {
@@ -257,7 +257,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.TestPrint);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_TEST_PRINT);
             }
             catch (Exception ex)
             {
@@ -278,7 +278,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.demoPrintPackage);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_DEMO_JOB);
             }
             catch (Exception ex)
             {
@@ -299,7 +299,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.dropMassPackage);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_DROPVOL1_JOB);
             }
             catch (Exception ex)
             {
@@ -320,7 +320,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.dropMassPackage2);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_DROPVOL2_JOB);
             }
             catch (Exception ex)
             {
@@ -341,7 +341,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.partVerificationPackage);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_DROP_JVP_JOB);
             }
             catch (Exception ex)
             {
@@ -362,7 +362,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.supportVerificationPackage);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_DROP_JVS_JOB);
             }
             catch (Exception ex)
             {
@@ -386,7 +386,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.Cleaning);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_TAGTEST_PART_JOB);
             }
             catch (Exception ex)
             {
@@ -410,7 +410,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.StationManagement2);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_TAGTEST_SUPPORT_JOB);
             }
             catch (Exception ex)
             {
@@ -434,7 +434,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.startPurge);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_NOSE_WIPE);
             }
             catch (Exception ex)
             {
@@ -458,7 +458,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.System);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_SHUTDOWN);
             }
             catch (Exception ex)
             {
@@ -482,7 +482,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.reboot);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_RESTART_WINDOWS);
             }
             catch (Exception ex)
             {
@@ -503,7 +503,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.rebootService);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_RESTART_SERVICE);
             }
             catch (Exception ex)
             {
@@ -551,7 +551,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.startMatChange);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_MATERIAL_CHANGEOUT_WIZARD);
             }
             catch (Exception ex)
             {
@@ -572,7 +572,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.startMatChangeUpper);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_MATERIAL_UPPER_CHANGEOUT_WIZARD);
             }
             catch (Exception ex)
             {
@@ -593,7 +593,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.startMatChangeLower);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_MATERIAL_LOWER_CHANGEOUT_WIZARD);
             }
             catch (Exception ex)
             {
@@ -617,7 +617,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.PHmaintenanceDial_eco);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_PH_MAINT);
             }
             catch (Exception ex)
             {
@@ -638,7 +638,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.startHMSstation);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_HMS_MAINT);
             }
             catch (Exception ex)
             {
@@ -662,7 +662,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.stopMachWash);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_PH_MAINT_COMPLETE);
             }
             catch (Exception ex)
             {
@@ -686,7 +686,7 @@ namespace SharkGUI
             try
             {
                 clientCommunication.Connect(false);
-                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.machNozzlePrime);
+                clientCommunication.SendCommand(JalnoRiaButtonEnums.BUTTON.BTN_PH_MAINT_PURGE);
             }
             catch (Exception ex)
             {

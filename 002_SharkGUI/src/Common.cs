@@ -39,7 +39,7 @@ namespace SharkGUI
         /// <summary>
         /// Starts as OFFLINE until something assigns a status.
         /// </summary>
-        private JalnoRiaEnums.MODELER_STATUS _Status = JalnoRiaEnums.MODELER_STATUS.OFFLINE;
+        private JalnoRiaEnums.MODELER_STATUS _Status = JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE;
 
         public JalnoRiaEnums.MODELER_STATUS Status
         {

@@ -126,8 +126,8 @@ namespace SharkGUI
             ObservableCollection<JobListBoxItem> LstBxItem;
             foreach(JobRecord Job in m_JobQueue)
             {
-                if(Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.JOB_COMPLETE 
-                    || Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.JOB_LAST)
+                if(Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LOG 
+                    || Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LAST)
                 {
                     LstBxItem = _CompletedLstBxItem;
                     if (i == 0)
@@ -147,7 +147,7 @@ namespace SharkGUI
             i = 0;
             foreach (JobRecord Job in m_JobQueue)
             {
-                if (Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.JOB_ABORTED)
+                if (Job.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LAST)
                 {
                     LstBxItem = _AbortedLstBxItem;
                     if (i == 0)

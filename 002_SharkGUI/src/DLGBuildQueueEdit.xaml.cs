@@ -355,7 +355,7 @@ namespace SharkGUI
             int i = 0;
             foreach (JobRecord JobRecrd in m_JobQueue)
             {
-                if (JobRecrd.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.UPLOADING)
+                if (JobRecrd.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING)
                 {
                     // i counts listed rows, but the LAST check compares it with the full queue
                     // Count. If some jobs are not UPLOADING, the last listed row can get the

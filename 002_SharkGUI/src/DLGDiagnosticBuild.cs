@@ -43,8 +43,8 @@ namespace SharkGUI {
             _settingsThread = SettingsThread.Instance;
             _settingsThread.buildstyleRecieved += _settingsThread_buildstyleRecieved;
             _settingsThread.machinetypeRecieved += _settingsThread_machinetypeRecieved;
-            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HD, "HD");
-            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD, "UHD");
+            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HD, "HD");
+            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD, "UHD");
         }
 
         public void _Show(MainWindow Win)
@@ -166,7 +166,7 @@ namespace SharkGUI {
 
         private void lbxItmTestPrint_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");
@@ -180,7 +180,7 @@ namespace SharkGUI {
 
         private void lbxItmDemo_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");
@@ -201,7 +201,7 @@ namespace SharkGUI {
 
         private void lbxItmDropMass_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");
@@ -227,7 +227,7 @@ namespace SharkGUI {
 
         private void lbxItmVerification_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");
@@ -249,7 +249,7 @@ namespace SharkGUI {
 
         private void lbxItmNoseWipe_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");
@@ -282,72 +282,72 @@ namespace SharkGUI {
                     amode = amode.TrimEnd('\t').Trim();
                     if (amode.Equals("HDS"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDS, "HDS");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDS, "HDS");
                     }
                     else if (amode.Equals("UHD"))
                     {
                         // UHD takes precedence over UHDS: an earlier UHDS entry is dropped, and a
                         // later UHDS is not added while UHD is present.
-                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHDS))
+                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS))
                         {
-                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHDS);
+                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS);
                         }
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD, "UHD");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD, "UHD");
                     }
                     else if (amode.Equals("XHD"))
                     {
                         // XHD is shown under the UHD key with a combined label, replacing any
                         // plain UHD entry.
-                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD))
+                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD))
                         {
-                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD);
+                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD);
                         }
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD, "UHD/XHD");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD, "UHD/XHD");
 
                     }
                     else if (amode.Equals("UHDS"))
                     {
-                        if (!_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHD))
+                        if (!_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD))
                         {
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHDS, "UHDS");
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS, "UHDS");
                         }
                     }
                     else if (amode.Equals("HD"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HD, "HD");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HD, "HD");
                     }
                     else if (amode.Equals("HDS"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDS, "HDS");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDS, "HDS");
                     }
                     else if (amode.Equals("UHDS"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_UHDS, "UHDS");
+                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS, "UHDS");
                     }
                     else if (amode.Equals("HDX"))
                     {
                         // HDX and HDP merge into one "HDX/HDP" entry under the HDX key, whichever
                         // of them is listed first.
-                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDP))
+                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP))
                         {
-                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDP);
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDX, "HDX/HDP");
+                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP);
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX, "HDX/HDP");
                         }
                         else
                         {
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDX, "HDX");
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX, "HDX");
                         }
                     }
                     else if (amode.Equals("HDP"))
                     {
-                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDX))
+                        if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX))
                         {
-                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDX);
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDX, "HDX/HDP");
+                            _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX);
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX, "HDX/HDP");
                         }
                         else
                         {
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BS_HDP, "HDP");
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP, "HDP");
                         }
 
                     }
@@ -359,7 +359,7 @@ namespace SharkGUI {
 
         private void lbxItmTagTest_PreviewMouseLeftButtonDown(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.OFFLINE)
+            if (_common.Status != JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE)
             {
                 DLGMessageBox Msg = new DLGMessageBox();
                 Msg._ShowDialog((MainWindow)Owner, "Printer must be Offline to preform a test!");

@@ -209,7 +209,7 @@ namespace SharkGUI
             JalnoRia.JalnoRiaEnums.MODELER_STATUS modelerStatus = (JalnoRia.JalnoRiaEnums.MODELER_STATUS)eventArgs.Value;
             // Material mode must not change while printing or moving Z, so the list item is
             // disabled for those two states only.
-            if (modelerStatus == JalnoRia.JalnoRiaEnums.MODELER_STATUS.printing || modelerStatus == JalnoRia.JalnoRiaEnums.MODELER_STATUS.moveZ)
+            if (modelerStatus == JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_BUILD || modelerStatus == JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_MOVE_Z)
             {
                 lbxItmMaterialMode.IsEnabled = false;
             }

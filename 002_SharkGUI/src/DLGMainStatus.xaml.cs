@@ -28,7 +28,7 @@ namespace SharkGUI {
         private string m_BuildTimeEstimate;
         private string m_BuildTimeElasped;
         private string m_BuildTimeRemaining;
-        private JalnoRia.JalnoRiaEnums.MODELER_STATUS m_Status = JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_STATUS_INVALID;
+        private JalnoRia.JalnoRiaEnums.MODELER_STATUS m_Status = JalnoRia.JalnoRiaEnums.MODELER_STATUS.MODELER_UNKNOWN_STATE;
         private string _PartTime;
         private string _SupportTime;
         private string _ProgressMsg = "Complete";
@@ -84,7 +84,7 @@ namespace SharkGUI {
             _common = Common.Instance;
             _preferences = Preferences.Instance;
             // This goes through the setter so the buttons and Common start in the INVALID layout.
-            Status = MODELER_STATUS.MODELER_STATUS_INVALID;
+            Status = MODELER_STATUS.MODELER_UNKNOWN_STATE;
             UpdateButtons();
         }
         
@@ -250,7 +250,7 @@ namespace SharkGUI {
             // The first real status after INVALID resumes the settings and job threads, so job
             // data is only fetched once the machine has answered. Later changes between valid
             // states don't resume them again.
-            if (this.Status == MODELER_STATUS.MODELER_STATUS_INVALID && this.Status != (MODELER_STATUS)eventArgs.Value)
+            if (this.Status == MODELER_STATUS.MODELER_UNKNOWN_STATE && this.Status != (MODELER_STATUS)eventArgs.Value)
             {
                 _settingsThread.Resume();
                 _jobThread.Resume();
@@ -620,7 +620,7 @@ namespace SharkGUI {
         private void btnStartPrint_Click(object sender, RoutedEventArgs e)
         {
             // Start doubles as Resume while paused.
-            if (Status == MODELER_STATUS.PAUSED)
+            if (Status == MODELER_STATUS.MODELER_PAUSED)
             {
                 _buttonPush.pushResume();
             }
@@ -643,7 +643,7 @@ namespace SharkGUI {
             {
                 _buttonPush.pushPHMaintDone();
             }
-            else if (Status == MODELER_STATUS.IDLE)
+            else if (Status == MODELER_STATUS.MODELER_ONLINE)
             {
                 _buttonPush.pushOffline();
             }
@@ -708,7 +708,7 @@ namespace SharkGUI {
             }
             switch (Status)
             {
-                case MODELER_STATUS.PRINTING:
+                case MODELER_STATUS.MODELER_BUILD:
                     btnStartPrint.Visibility = Visibility.Hidden;
                     btnPausePrint.Visibility = Visibility.Visible;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -716,7 +716,7 @@ namespace SharkGUI {
                     btnPausePrint.IsEnabled = true;
                     btnStopPrint.IsEnabled = true;
                     break;
-                case MODELER_STATUS.OFFLINE:
+                case MODELER_STATUS.MODELER_OFFLINE:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -724,7 +724,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = false;
                     btnStopPrint.IsEnabled = false;
                     break;
-                case MODELER_STATUS.BUSY:
+                case MODELER_STATUS.MODELER_LOCKED:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -732,7 +732,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = false;
                     btnStopPrint.IsEnabled = false;
                     break;
-                case MODELER_STATUS.COOLING:
+                case MODELER_STATUS.MODELER_COOLING:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -740,7 +740,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = false;
                     btnStopPrint.IsEnabled = false;
                     break;
-                case MODELER_STATUS.COMPLETE:
+                case MODELER_STATUS.MODELER_REMOVE_PART:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -750,7 +750,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = !_MaterialChange;
                     btnStopPrint.IsEnabled = _MaterialChange;
                     break;
-                case MODELER_STATUS.IDLE:
+                case MODELER_STATUS.MODELER_ONLINE:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -758,7 +758,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = false;
                     btnStopPrint.IsEnabled = true;
                     break;
-                case MODELER_STATUS.PAUSED:
+                case MODELER_STATUS.MODELER_PAUSED:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -767,7 +767,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = true;
                     btnStopPrint.IsEnabled = true;
                     break;
-                case MODELER_STATUS.WARMUP:
+                case MODELER_STATUS.MODELER_PRE_BUILD:
                     btnStartPrint.Visibility = Visibility.Hidden;
                     btnPausePrint.Visibility = Visibility.Visible;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -776,7 +776,7 @@ namespace SharkGUI {
                     btnPausePrint.IsEnabled = true;
                     btnStopPrint.IsEnabled = true;
                     break;
-                case MODELER_STATUS.POST_PROCESS:
+                case MODELER_STATUS.MODELER_POST_BUILD:
                     btnStartPrint.Visibility = Visibility.Hidden;
                     btnPausePrint.Visibility = Visibility.Visible;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -785,7 +785,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = true;
                     btnStopPrint.IsEnabled = true;
                     break;
-                 case MODELER_STATUS.DOOR_OPEN:
+                 case MODELER_STATUS.MODELER_DOOR_OPEN:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;
                     btnStopPrint.Visibility = Visibility.Visible;
@@ -793,7 +793,7 @@ namespace SharkGUI {
                     btnStartPrint.IsEnabled = false;
                     btnStopPrint.IsEnabled = false;
                     break;
-                 case MODELER_STATUS.ALARM:
+                 case MODELER_STATUS.MODELER_ERROR:
                      btnStartPrint.Visibility = Visibility.Visible;
                      btnPausePrint.Visibility = Visibility.Hidden;
                      btnStopPrint.Visibility = Visibility.Hidden;
@@ -801,7 +801,7 @@ namespace SharkGUI {
                      btnStartPrint.IsEnabled = true;
                      btnStopPrint.IsEnabled = false;
                      break;
-                case MODELER_STATUS.MODELER_STATUS_INVALID:
+                case MODELER_STATUS.MODELER_UNKNOWN_STATE:
                 default:
                     btnStartPrint.Visibility = Visibility.Visible;
                     btnPausePrint.Visibility = Visibility.Hidden;

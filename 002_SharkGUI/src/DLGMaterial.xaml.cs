@@ -696,7 +696,7 @@ namespace SharkGUI
                 // every change.
                 if (SupportCubby1Status != info.state.ToString())
                 {
-                    if (info.state == BriviViaMaterialInformation.CubbyState.Active)
+                    if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
                         Support1Active.BorderBrush = (System.Windows.Media.LinearGradientBrush)this.FindResource("ActiveCubby");
                         SupportData1.Visibility = Visibility.Visible;
@@ -749,7 +749,7 @@ namespace SharkGUI
                 }
                 if (SupportCubby2Status != info.state.ToString())
                 {
-                    if (info.state == BriviViaMaterialInformation.CubbyState.Active)
+                    if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
                         Support2Active.BorderBrush = (System.Windows.Media.LinearGradientBrush)this.FindResource("ActiveCubby");
                         SupportData2.Visibility = Visibility.Visible;
@@ -798,7 +798,7 @@ namespace SharkGUI
                 }
                 if (PartCubby1Status != info.state.ToString())
                 {
-                    if (info.state == BriviViaMaterialInformation.CubbyState.Active)
+                    if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
                         Part1Active.BorderBrush = (System.Windows.Media.LinearGradientBrush)this.FindResource("ActiveCubby");
                         PartData1.Visibility = Visibility.Visible;
@@ -847,7 +847,7 @@ namespace SharkGUI
                 }
                 if (PartCubby2Status != info.state.ToString())
                 {
-                    if (info.state == BriviViaMaterialInformation.CubbyState.Active)
+                    if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
                         Part2Active.BorderBrush = (System.Windows.Media.LinearGradientBrush)this.FindResource("ActiveCubby");
                         PartData2.Visibility = Visibility.Visible;

@@ -965,7 +965,7 @@ namespace SharkGUI
             {
                 // Only a present, non-failed cartridge gets real weight, batch, expiry and colour.
                 // Every other case shows "--" in those fields.
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     // Level percent to image index: integer division by ten, clamped to 0..10. For
                     // example, level 47 gives 4, level 100 gives 10, anything above 109 still
@@ -1020,7 +1020,7 @@ namespace SharkGUI
                 {
                     // FAILURE is shown as a fixed message rather than the state name. Absence
                     // takes precedence over any reported state.
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.SupportCubby1Status = info.state.ToString();
                     else
                         this.SupportCubby1Status = "MATERIAL DETECT ERROR";
@@ -1049,7 +1049,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.SupportLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
@@ -1086,7 +1086,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.SupportCubby2Status = info.state.ToString();
                     else
                         this.SupportCubby2Status = "MATERIAL DETECT ERROR";
@@ -1113,7 +1113,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.PartLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     // For example, level 47 gives 2.0 * 0.47 = 0.94 kg. The value is rounded to
@@ -1150,7 +1150,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.PartCubby1Status = info.state.ToString();
                     else
                         this.PartCubby1Status = "MATERIAL DETECT ERROR";
@@ -1176,7 +1176,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.PartLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
@@ -1211,7 +1211,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.PartCubby2Status = info.state.ToString();
                     else
                         this.PartCubby2Status = "MATERIAL DETECT ERROR";
@@ -1238,7 +1238,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.SupportLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
@@ -1275,7 +1275,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.SupportCubby3Status = info.state.ToString();
                     else
                         this.SupportCubby3Status = "MATERIAL DETECT ERROR";
@@ -1301,7 +1301,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.SupportLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
@@ -1338,7 +1338,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.SupportCubby4Status = info.state.ToString();
                     else
                         this.SupportCubby4Status = "MATERIAL DETECT ERROR";
@@ -1364,7 +1364,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.PartLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
@@ -1399,7 +1399,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.PartCubby3Status = info.state.ToString();
                     else
                         this.PartCubby3Status = "MATERIAL DETECT ERROR";
@@ -1425,7 +1425,7 @@ namespace SharkGUI
             }
             else
             {
-                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
                     this.PartLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
@@ -1460,7 +1460,7 @@ namespace SharkGUI
                 }
                 if (info.present)
                 {
-                    if (info.state != BriviViaMaterialInformation.CubbyState.FAILURE)
+                    if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.PartCubby4Status = info.state.ToString();
                     else
                         this.PartCubby4Status = "MATERIAL DETECT ERROR";

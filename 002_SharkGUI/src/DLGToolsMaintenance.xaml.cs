@@ -245,8 +245,8 @@ namespace SharkGUI
       JalnoRiaEnums.MODELER_STATUS args = (JalnoRiaEnums.MODELER_STATUS)eventArgs.Value;
       // Status reports only ever enable the position items, and only in idle or quiet state; no
       // status shown here disables them again.
-      if (args == JalnoRiaEnums.MODELER_STATUS.eMODELER_IDLE ||
-          args == JalnoRiaEnums.MODELER_STATUS.eMODELER_QUIET)
+      if (args == JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE ||
+          args == JalnoRiaEnums.MODELER_STATUS.MODELER_STANDBY)
       {
         this.lstboxMaintPos.IsEnabled = true;
         this.lstboxHMSMaintPos.IsEnabled = true;

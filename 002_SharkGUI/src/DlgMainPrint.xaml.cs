@@ -177,7 +177,7 @@ namespace SharkGUI
             int _jobcount = 0;
             foreach (JobRecord jr in m_JobQueue)
             {
-                if (jr.JobStatus == PRINT_QUEUE_TYPES.Building)
+                if (jr.JobStatus == PRINT_QUEUE_TYPES.BUILDING)
                 {
                     _LstBxBuilding.Add(CreateJobListBoxItem(LISTLOCATION.SINGLE, jr));
                     // Index here is the position within the building list, counted separately from
@@ -186,7 +186,7 @@ namespace SharkGUI
                 }
                 else
                 {
-                    if (jr.JobStatus == PRINT_QUEUE_TYPES.Queued)
+                    if (jr.JobStatus == PRINT_QUEUE_TYPES.PENDING)
                     {
                         // The first queued job gets the top template and later ones the middle
                         // template. The bottom template is chosen by comparing against the whole

@@ -224,14 +224,14 @@ using JalnoRia;
 
                             /*Get active job id and build name*/
                             bool jobActicve = false;
-                            List<int> list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.PRINT_QUEUE_PENDING_PREHEATING_BUILD);
+                            List<int> list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.SUPPORT_GEN);
                             if (list2.Count == 0)
-                                list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.PRINT_QUEUE_ACTIVE);
+                                list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILDING);
                             /*Get job id's, populate records*/
                             foreach (JalnoRiaEnums.PRINT_QUEUE_TYPES jobType in Enum.GetValues(typeof(JalnoRiaEnums.PRINT_QUEUE_TYPES)))
                             {
                                 //don't get all jobs, there are to many
-                                if (jobType != JalnoRiaEnums.PRINT_QUEUE_TYPES.PRINT_QUEUE_COMPLETE && jobType != JalnoRiaEnums.PRINT_QUEUE_TYPES.PRINT_QUEUE_ALL)
+                                if (jobType != JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LOG && jobType != JalnoRiaEnums.PRINT_QUEUE_TYPES.ALL)
                                 {
                                     List<int> jobIds = communicator.GetModelerJobIDs(jobType);
 	                                if (jobIds.Count > 0)
@@ -289,7 +289,7 @@ using JalnoRia;
 
                                                     if (BuildModeRecieved != null)
                                                     {
-                                                        String raw = Trim(communicator.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.STRING_PARAMETER_JOB_MODE));
+                                                        String raw = Trim(communicator.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_STRING_DEFAULT_STYLE));
                                                         BuildModeRecieved.Invoke(this, new StringEventArgs(raw));
                                                     }
 

@@ -163,7 +163,7 @@ namespace SharkGUI
                 {
                     //get message
                     comObj.Connect();
-                    status = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINTER_DISPLAY_MESSAGE);
+                    status = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_MESSAGE_MSG);
 
                     //String follows the format
                     //Warming 06:41 (waiting) 4/4 07:46
@@ -212,10 +212,10 @@ namespace SharkGUI
                     }
                     else if (status.Contains("WAIT MATERIAL MELT"))
                     {
-                        string statRaw = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINT_STATUS);
+                        string statRaw = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG);
                         string timeCount = statRaw.Split(' ').First();
-                        int melttime_orig = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.MODELER_MAX_MODELTENDREADYTIME); //Galil Time Advancing
-                        int melttime_alt = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.MODELER_MAX_MODELMATREADYTIME); //Machine Time
+                        int melttime_orig = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_SUPPORT_MELT_SECONDS); //Galil Time Advancing
+                        int melttime_alt = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_PART_MELT_SECONDS); //Machine Time
                         // The larger of the two ready times is the denominator, so progress uses
                         // the longer of the two countdowns.
                         int melttime = Math.Max(melttime_orig, melttime_alt);
@@ -238,9 +238,9 @@ namespace SharkGUI
                     }
                     else if (status.Contains("WAIT PART UMB MELT"))
                     {
-                        string statRaw = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINT_STATUS);
+                        string statRaw = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG);
                         string timeCount = statRaw.Split(' ').First();
-                        int melttime = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.MODELER_MAX_MODELUMBREADYTIME);
+                        int melttime = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_PART_MELT_UMB_SECONDS);
                         try
                         {
                             double timeProg = ((double)(melttime - Convert.ToInt32(timeCount))) / (double)(melttime);
@@ -256,7 +256,7 @@ namespace SharkGUI
                     //PRE-JOB CHECKS substatus
                     else if (status.Contains("PRE-JOB CHECKS"))
                     {
-                        string statRaw = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINT_STATUS));
+                        string statRaw = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG));
                         if (statRaw.Contains("removed")) Stage1Recieved(this, new IntEventArgs(100));
                     }
 
@@ -267,10 +267,10 @@ namespace SharkGUI
                         // on every poll while the message stays up.
                         if(!isChanging)  ChangeCompleteRecieved(this, new IntEventArgs(1));
                         isChanging = true;
-                        Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINT_STATUS));
+                        Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG));
                         Stage1Recieved(this, new IntEventArgs(100));
                         Stage2Recieved(this, new IntEventArgs(100));
-                        string matStat_L1 = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINTER_DISPLAY_MESSAGE_LINE_2));
+                        string matStat_L1 = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_BUILD_MSG));
                         if (matStat_L1.Contains("Cycle"))
                         {
                             string[] str = matStat_L1.Split(' ');
@@ -318,10 +318,10 @@ namespace SharkGUI
 
                     }
 
-                    string MachineDisp = Trim(status) + "\n" + Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINTER_DISPLAY_MESSAGE_LINE_2));
+                    string MachineDisp = Trim(status) + "\n" + Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_BUILD_MSG));
                     // status is reused from here on and now holds PRINT_STATUS, not the display
                     // message, so every later Contains test checks the print-status text.
-                    status = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PRINT_STATUS);
+                    status = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG);
                     if (MessageRecieved != null) MessageRecieved(this, new StringEventArgs(MachineDisp));
                     if (AlertMsgRecieved != null) AlertMsgRecieved(this, new StringEventArgs(Trim(status)));
 
@@ -349,20 +349,20 @@ namespace SharkGUI
                         }
                     }
 
-                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MODELER_STATUS);
+                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_MODELER_STATUS);
                     if (StatusRecieved != null) StatusRecieved(this, new IntEventArgs(iVal));
 
                     iVal = comObj.GetChamberLight();
                     if (lightstatusRecieved != null) lightstatusRecieved(this, new IntEventArgs(iVal));
 
-                    jobs = comObj.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.PRINTING);
+                    jobs = comObj.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILDING);
                     // The printing queue is checked first. Only when it is empty is the build
                     // queue read, and then buildJob is false, so queued-but-not-printing jobs
                     // still report the local pVal.
                     if (jobs.Count == 0)
                     {
                         buildJob = false;
-                        jobs = comObj.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_QUEUE);
+                        jobs = comObj.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING);
 
                     }
                     else buildJob = true;
@@ -376,16 +376,16 @@ namespace SharkGUI
                     else if (buildJob)
                     {
 
-                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.PERCENTAGE_THROUGH_BUILD);
+                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_BUILD_PROGRESS);
                         if (BuildProgressRecieved != null) BuildProgressRecieved(this, new IntEventArgs(iVal));
                         // During a changeover, build percentage also drives the last stage
                         // indicator.
                         if (isChanging) Stage5Recieved(this, new IntEventArgs(iVal));
 
-                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.BUILD_TIME_FROM_LAYER_ONE);
+                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_ELAPSED_BUILD_SECONDS);
                         if (BuildTimeElapsedRecieved != null) BuildTimeElapsedRecieved(this, new IntEventArgs(iVal));
 
-                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.BUILD_TIME_REMAINING);
+                        iVal = comObj.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_ESTIMATED_REMAIN_SECONDS);
                         if (BuildTimeRemainingRecieved != null) BuildTimeRemainingRecieved(this, new IntEventArgs(iVal));
 
                     }
@@ -398,7 +398,7 @@ namespace SharkGUI
                     // because both are raised without a null check below.
                     if (PartMessageRecieved != null && SupportMessageRecieved != null)
                     {
-                        status = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.SRS_AVAILABLE_LEVELS));
+                        status = Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_MATERIAL_MSG));
                         string[] parsed = status.Split(';');
                         if (parsed.Count() >= 1)
                         {
@@ -448,16 +448,16 @@ namespace SharkGUI
                     }
 
 
-                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.PRINT_HEAD_LED_STATUS);
+                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_PH_MAINTENANCE);
                     if (PHMaintRecieved != null) PHMaintRecieved(this, new IntEventArgs(iVal));
 
-                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.HMS_STATUS);
+                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_HMS_MAINTENANCE);
                     if (HMSMaintRecieved != null) HMSMaintRecieved(this, new IntEventArgs(iVal));
 
-                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.ON_BOARD_CUBBY_MODULE_STATUS);
+                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_PH_FILLING);
                     if (PHFillingRecieved != null) PHFillingRecieved(this, new IntEventArgs(iVal));
 
-                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.OFF_BOARD_CUBBY_MODULE_STATUS);
+                    iVal = comObj.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_PH_PURGING);
                     if (PHPurgingRecieved != null) PHPurgingRecieved(this, new IntEventArgs(iVal));
 
                     // Slots are read in numeric order 2, 3, 4, 5, 10, 11, 12, 13, which is not the

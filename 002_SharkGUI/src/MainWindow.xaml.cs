@@ -350,41 +350,41 @@ namespace SharkGUI
                 // a steady icon. A value of true marks the icon to show on the next tick.
                 switch (_currentStatus)
                 {
-                    case JalnoRiaEnums.MODELER_STATUS.READY:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_ONLINE:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.ERROR:
-                    case JalnoRiaEnums.MODELER_STATUS.COMM_ERROR:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_ERROR:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_COMM_ERROR:
                         _statusIcons.Add("pack://application:,,/Icons/status_red_light_on.png", true);
                         _statusIcons.Add("pack://application:,,/Icons/status_red_light_off.png", false);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.ABORTED:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_ABORTED:
                         _statusIcons.Add("pack://application:,,/Icons/status_red_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.STANDBY:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_STANDBY:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_off.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.IDLE:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.PAUSED:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_PAUSED:
                         _statusIcons.Add("pack://application:,,/Icons/status_yellow_light_on.png", true);
                         _statusIcons.Add("pack://application:,,/Icons/status_yellow_light_off.png", false);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.WARMING_UP:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_PRE_BUILD:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.COMPLETE:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_REMOVE_PART:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.BUILDING:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_BUILD:
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
                         _statusIcons.Add("pack://application:,,/Icons/status_green_light_off.png", false);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.SERVICE:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_LOCKED:
                         _statusIcons.Add("pack://application:,,/Icons/status_blue_light_on.png", true);
                         break;
-                    case JalnoRiaEnums.MODELER_STATUS.UNKNOWN:
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_UNKNOWN_STATE:
                     default:
                         _statusIcons.Add("pack://application:,,/Icons/status_red_light_off.png", true);
                         break;

@@ -143,7 +143,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.PGENMATERIALSELECT, loc );
+              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_SELECT, loc );
           }
           catch (Exception ex)
           {
@@ -166,7 +166,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.PGENMATERIALBAYFUNCTION, set );
+              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGUATION, set );
           }
           catch (Exception ex)
           {
@@ -266,7 +266,7 @@ namespace SharkGUI
               comm.Connect(false);
               int loc = 0;
               if( set == true ){loc = 1;}
-              comm.SetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_IP_DHCP, loc);
+              comm.SetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_DHCP_ENABLED, loc);
           }
           catch (Exception ex)
           {
@@ -289,7 +289,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_SMTP_ADDR, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_SMTP_SERVER_NAME, value);
           }
           catch (Exception ex)
           {
@@ -312,7 +312,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_EMAIL, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_ADMIN_EMAIL_ADDRESS, value);
           }
           catch (Exception ex)
           {
@@ -335,7 +335,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_USER, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_LOGIN_USER_NAME, value);
           }
           catch (Exception ex)
           {
@@ -358,7 +358,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_PWD, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_LOGIN_USER_PASSWORD, value);
           }
           catch (Exception ex)
           {
@@ -381,7 +381,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_SMTP_PORT, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_SMTP_SERVER_PORT, value);
           }
           catch (Exception ex)
           {
@@ -406,7 +406,7 @@ namespace SharkGUI
               comm.Connect(false);
               int loc = 0;
               if( set == true ){loc = 1;}
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_SMTP_SSL, loc);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_USE_TLS, loc);
           }
           catch (Exception ex)
           {
@@ -431,7 +431,7 @@ namespace SharkGUI
               comm.Connect(false);
               int loc = 0;
               if( set == true ){loc = 1;}
-              comm.SetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_EMAIL, loc);
+              comm.SetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_EMAIL_ENABLED, loc);
           }
           catch (Exception ex)
           {
@@ -454,7 +454,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_FILE_OPTION, value);
+              comm.SetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_OPTIONS, value);
           }
           catch (Exception ex)
           {
@@ -479,7 +479,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.UPGRADE_PLUS, value );
+              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.PLUS_UPGRADE, value );
             set = true;
           }
           catch (Exception ex)
@@ -506,7 +506,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.UPGRADE_MAX, value );
+              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.MAX_UPGRADE, value );
             set = true;
           }
           catch (Exception ex)
@@ -533,7 +533,7 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.UPGRADE_PRO, value );
+              comm.SetModelerUgradeCode( JalnoRiaEnums.UPGRADE_FEATURES.PRO_UPGRADE, value );
             set = true;
           }
           catch (Exception ex)
@@ -561,9 +561,9 @@ namespace SharkGUI
           try
           {
               comm.Connect(false);
-              rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PCOMVERSION);
+              rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_STRING_COMPUTER_NAME);
               ret = "Connected to " + Trim(rs);
-              rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PIPADDRESS);
+              rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_IP_ADDRESS);
               ret += " @" + convertIP(rs);
               doOnce = true;
           }
@@ -597,7 +597,7 @@ namespace SharkGUI
                         comm.Connect(false);
                         if (doOnce)
                         {
-                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PCOMPLATFORM));//get printer architecture
+                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_STRING_VERSION_NO));//get printer architecture
                             if (this.fullversiontypeRecieved != null)
                             {
                                 fullversiontypeRecieved(this, new StringEventArgs(rs.Substring(0, rs.LastIndexOf(' ')) + " -" + rs.Substring(rs.LastIndexOf(' '))));
@@ -610,12 +610,12 @@ namespace SharkGUI
                             {
                                 machinetypeRecieved(this, new StringEventArgs(rs.Substring(0, rs.LastIndexOf(' '))));
                             }
-                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PFIRMWAREDATE));
+                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_STRING_AVAILABLE_STYLES));
                             if( this.buildstyleRecieved != null)
                             {
                                 this.buildstyleRecieved(this, new StringEventArgs(rs));
                             }
-                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PETHERNETMACADDRESS)); //mac address
+                            rs = this.Trim(comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_MAC_ADDRESS)); //mac address
                             StringBuilder sb = new StringBuilder(rs);
                             for (int i = (sb.Length - 2); i >= 2; i -= 2)
                             {
@@ -630,7 +630,7 @@ namespace SharkGUI
                             {
                                 this.macRawRecieved(this, new StringEventArgs(rs)); //raw
                             }
-                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PCOMVERSION);
+                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_STRING_COMPUTER_NAME);
                             if (rs.Length > 1)
                             {
                                 if (this.preferences.PrinterConnection.Equals("127.0.0.1") || preferences.PrinterConnection.Equals("localhost"))
@@ -640,27 +640,27 @@ namespace SharkGUI
                             {
                                 this.hostnameRecieved(this, new StringEventArgs(this.Trim(rs)));
                             }
-                            loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_IP_DHCP);
+                            loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_DHCP_ENABLED);
                             if (this.dhcpRecieved != null)
                             {
                                 this.dhcpRecieved(this, new IntEventArgs(loc));
                             }
-                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PIPADDRESS); // ip address
+                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_IP_ADDRESS); // ip address
                             if (this.ipRecieved != null)
                             {
                                 this.ipRecieved(this, new StringEventArgs(this.convertIP(rs)));
                             }
-                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PSUBNET); //subnet
+                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_SUBNET_MASK); //subnet
                             if (this.subnetRecieved != null)
                             {
                                 this.subnetRecieved(this, new StringEventArgs(this.convertIP(rs)));
                             }
-                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PGATEWAY); //gateway
+                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_GATEWAY_ADDRESS); //gateway
                             if (this.gatewayRecieved != null)
                             {
                                 this.gatewayRecieved(this, new StringEventArgs(this.convertIP(rs)));
                             }
-                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.PDNSSERVERS);//space-separated dns servers
+                            rs = comm.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_NETWORK_DNS_ADDRESS);//space-separated dns servers
                             string[] arr = rs.Split(' ');
                             for (int i = 0; i < arr.Length; i++)
                             {
@@ -673,62 +673,62 @@ namespace SharkGUI
                         {
                             this.statisticsRecieved(this, new StringEventArgs(this.Trim(rs)));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_EMAIL);
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_EMAIL_ENABLED);
                         if (this.emailEnableRecieved != null)
                         {
                             this.emailEnableRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_FILE_OPTION);
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_OPTIONS);
                         if (this.emailOptionsRecieved != null)
                         {
                             this.emailOptionsRecieved(this, new IntEventArgs(loc));
                         }
-                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_SMTP_ADDR); //mail server
+                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_SMTP_SERVER_NAME); //mail server
                         if (this.smtpServerRecieved != null)
                         {
                             this.smtpServerRecieved(this, new StringEventArgs(this.Trim(rs)));
                         }
-                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_EMAIL);// user email
+                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_ADMIN_EMAIL_ADDRESS);// user email
                         if (this.adminEmailRecieved != null)
                         {
                             this.adminEmailRecieved(this, new StringEventArgs(this.Trim(rs)));
                         }
-                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_USER);//smtp username
+                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_LOGIN_USER_NAME);//smtp username
                         if (this.adminUserRecieved != null)
                         {
                             this.adminUserRecieved(this, new StringEventArgs(this.Trim(rs)));
                         }
-                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.SERVER_ADMIN_PWD);//smtp password
+                        rs = comm.GetModelerParameter(JalnoRiaEnums.SECURE_STRING_PARAMETER.EMAIL_LOGIN_USER_PASSWORD);//smtp password
                         if (this.adminPasswordRecieved != null)
                         {
                             this.adminPasswordRecieved(this, new StringEventArgs(this.Trim(rs)));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_SMTP_PORT);//smtp port
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_SMTP_SERVER_PORT);//smtp port
                         if (this.smtpPortRecieved != null)
                         {
                             this.smtpPortRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.SERVER_SMTP_SSL);//smtp secure (tls)
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.SECURE_INT_PARAMETER.EMAIL_USE_TLS);//smtp secure (tls)
                         if (this.smtpTLSRecieved != null)
                         {
                             this.smtpTLSRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_PLUS_FTR); //plus level code
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_PLUS_ENABLED); //plus level code
                         if (this.upgradePlusRecieved != null)
                         {
                             this.upgradePlusRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_MAX_FTR); //max level code
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_MAX_ENABLED); //max level code
                         if (this.upgradeMaxRecieved != null)
                         {
                             this.upgradeMaxRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.INTERFACE_SET_PRO_FTR); //pro level code
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.MOD_INTERFACE.MI_PRO_ENABLED); //pro level code
                         if (this.upgradeProRecieved != null)
                         {
                             this.upgradeProRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.PGENMATERIALBAYFUNCTION); //machine configuration
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGUATION); //machine configuration
                         if (this.machineConfigurationRecieved != null)
                         {
                             this.machineConfigurationRecieved(this, new IntEventArgs(loc));

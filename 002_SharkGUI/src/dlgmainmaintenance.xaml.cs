@@ -66,7 +66,7 @@ namespace SharkGUI {
                 // and material change, and otherwise keeps its last state.
                 var status = (JalnoRiaEnums.MODELER_STATUS)eventArgs.Value;
                 switch (status) {
-                    case JalnoRiaEnums.MODELER_STATUS.MODELER_IDLE :
+                    case JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE :
                         this.lbxItmDiagnostics.IsEnabled = true;
                         this.lbxItmMaterialChange.IsEnabled = true;
                         lbxItmUpgrades.IsEnabled = true;
@@ -77,7 +77,7 @@ namespace SharkGUI {
                         switch(status)
                         {
                             case JalnoRiaEnums.MODELER_STATUS.MODELER_CHANGE_CUTTER_BAR :
-                            case JalnoRiaEnums.MODELER_STATUS.MODELER_PREPARE_FOR_BUILD :
+                            case JalnoRiaEnums.MODELER_STATUS.MODELER_PRE_BUILD :
                             case JalnoRiaEnums.MODELER_STATUS.MODELER_MATERIAL_CHANGE :
                                 this.lbxItmMaterialChange.IsEnabled = false;
                                 break;
