@@ -63,11 +63,17 @@ namespace SharkGUI
             this.Width  = Win.ActualWidth;
             this.Top    = Win.Top + Win.MainGrid.RowDefinitions[0].ActualHeight;
             this.Height = Win.MainGrid.RowDefinitions[1].ActualHeight;
-            // A type containing "Print History" maps to History. Any other type is parsed as a
-            // SCREENTYPE name, ignoring case. A name that matches no member makes Enum.Parse throw
-            // ArgumentException, and a null type throws before the parse.
+            // A type holding a screen's display title (as Job Info passes it back) maps to that
+            // screen. Any other type is parsed as a SCREENTYPE name, ignoring case. A null type
+            // throws before the parse.
             if(type.Contains("Print History"))
                 _ScreenType = SCREENTYPE.History;
+            else if(type.Contains("Last Print"))
+                _ScreenType = SCREENTYPE.Aborted;
+            else if(type.Contains("Deleted Prints"))
+                _ScreenType = SCREENTYPE.Deleted;
+            else if(type.Contains("Diagnostic Prints"))
+                _ScreenType = SCREENTYPE.Test;
             else
                 _ScreenType = (SCREENTYPE)Enum.Parse(typeof(SCREENTYPE), type, true);
 

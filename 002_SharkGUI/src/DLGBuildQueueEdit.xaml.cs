@@ -159,7 +159,8 @@ namespace SharkGUI
 
 
         /// <summary>
-        /// Returns the list positions of the selected rows. This is empty when nothing is selected.
+        /// Returns the queue positions of the selected rows' jobs. This is empty when nothing is
+        /// selected.
         /// </summary>
         List<int> getSelectedJob()
         {
@@ -170,7 +171,7 @@ namespace SharkGUI
 
                 if (Item.IsSelected)
                 {
-                    JobSelected.Add(Item.Index);
+                    JobSelected.Add(m_JobQueue.IndexOf(Item.JobData));
                 }
 
             }
@@ -214,8 +215,7 @@ namespace SharkGUI
         private void NextMenu_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
 
-            int Index = ((sender as System.Windows.Controls.Image).Tag as JobListBoxItem).Index;
-            JobRecord JobRecrd = m_JobQueue.GetJobRecord(Index);
+            JobRecord JobRecrd = ((sender as System.Windows.Controls.Image).Tag as JobListBoxItem).JobData;
             ShowDLGEventArgs ShowArgs = new ShowDLGEventArgs(JobRecrd);
 
             Hide();
@@ -313,11 +313,11 @@ namespace SharkGUI
                 return;
             }
             JobListBoxItem parent = (JobListBoxItem)sender;
-            // Both indexes are list positions set in DisplayJobQueue, and they count only the jobs
-            // that are shown. MoveJob receives them as they are.
+            // The row's Index is its list position and selects it again; MoveJob takes the queue
+            // positions of the two rows' jobs.
             _selectedIndex = parent.Index;
 
-            m_JobQueue.MoveJob(draggedItem.Index, parent.Index);
+            m_JobQueue.MoveJob(m_JobQueue.IndexOf(draggedItem.JobData), m_JobQueue.IndexOf(parent.JobData));
 
 
         }
@@ -375,7 +375,7 @@ namespace SharkGUI
                         _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, JobRecrd));
                     }
                     // Index is the row's position in this list, not in the queue. The move, copy
-                    // and delete handlers pass it to JobQueue.
+                    // and delete handlers look up the row's job in the queue instead.
                     _LstBxItem.Last().Index = _LstBxItem.IndexOf(_LstBxItem.Last());
                     i++;
                 }

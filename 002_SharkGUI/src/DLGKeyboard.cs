@@ -342,8 +342,18 @@ namespace SharkGUI
             }
         }
 
+        /// <summary>
+        /// Switches the letter keys between upper and lower case; Key_Click types what they show.
+        /// </summary>
         private void btnShift_Click(object sender, RoutedEventArgs e)
-        {}
+        {
+            foreach (Button key in new Button[] { btnQ, btnW, btnE, btnR, btnT, btnY, btnU, btnI, btnO, btnP,
+                btnA, btnS, btnD, btnF, btnG, btnH, btnJ, btnK, btnL, btnZ, btnX, btnC, btnV, btnB, btnN, btnM })
+            {
+                TextBlock label = (TextBlock)key.Content;
+                label.Text = char.IsUpper(label.Text[0]) ? label.Text.ToLower() : label.Text.ToUpper();
+            }
+        }
 
         /// <summary>
         /// Removes one char from the end, one key's worth since every label is a single char. Does

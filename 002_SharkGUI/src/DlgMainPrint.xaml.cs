@@ -200,8 +200,7 @@ namespace SharkGUI
                             _LstBxPending.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, jr));
                         
                         // Index is the item's position within the pending list, not its position
-                        // in the job queue; getSelectedJob and the arrow click pass this value on
-                        // to the queue.
+                        // in the job queue; getSelectedJob passes this value on to the queue.
                         _LstBxPending.Last().Index = _LstBxPending.IndexOf(_LstBxPending.Last());
                         _jobcount++; 
                     }
@@ -393,8 +392,7 @@ namespace SharkGUI
         {
             // The arrow's Tag holds its own JobListBoxItem, set when the item is built, so the
             // click can find the job without a list lookup.
-            int jobIndex = ((JobListBoxItem)((Image)sender).Tag).Index;
-            JobRecord Job = m_JobQueue.GetJobRecord(jobIndex);
+            JobRecord Job = ((JobListBoxItem)((Image)sender).Tag).JobData;
 
             // The window name is passed along so the details view knows which screen opened it.
             ShowDLGEventArgs ea = new ShowDLGEventArgs(this.WindowName, Job);

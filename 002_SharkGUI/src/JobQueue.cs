@@ -240,7 +240,9 @@ namespace SharkGUI
                 int destination = this[idx].JobID;
                 this[idx + 1] = temp;
 
-                _jobThread.moveJob(original, destination);
+                // The printer places a job before another, so the job from below is placed
+                // before this one.
+                _jobThread.moveJob(destination, original);
             }
             UpdateQueue(this);
         }
@@ -275,8 +277,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Moves the job at orig to position dest. The destination ID is read before the list
-        /// changes. For example, [A,B,C,D,E] with orig 1 and dest 3 becomes [A,B,C,D,B,E] after the
+        /// Moves the job at orig to position dest. For example, [A,B,C,D,E] with orig 1 and dest 3 becomes [A,B,C,D,B,E] after the
         /// insert and [A,C,D,B,E] after the remove. With orig 3 and dest 1 it becomes [A,D,B,C,D,E]
         /// and then [A,D,B,C,E].
         /// </summary>
@@ -284,7 +285,6 @@ namespace SharkGUI
         {
             JobRecord work = this[orig];
             int original = work.JobID;
-            int destination = this[dest].JobID;
             if (orig < dest)
             {
                 this.Insert(dest + 1, work);
@@ -299,7 +299,13 @@ namespace SharkGUI
                     this.RemoveAt(testIdx);
                 }
             }
-            _jobThread.moveJob(original, destination);
+            // The printer places a job before another: the job that now follows it in its queue,
+            // or the bottom of that queue when none does.
+            int next = this.IndexOf(work) + 1;
+            if (next < this.Count && this[next].JobStatus == work.JobStatus)
+                _jobThread.moveJob(original, this[next].JobID);
+            else
+                _jobThread.demoteJob(original);
             UpdateQueue(this);
         }
 

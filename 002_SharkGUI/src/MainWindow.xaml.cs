@@ -77,6 +77,7 @@ namespace SharkGUI
             // The dialogs never show each other; each raises an event and this window shows the
             // target dialog, so every screen is opened through here.
             m_DLGMainStatus.ShowDLGJobInfoEvent += new ShowDLGEventHandler(Show_DLGJobInfo);
+            m_DLGMainStatus.ShowDLGSystemStatusEvent += new ShowDLGEventHandler(ShowDLGMiscSysStat);
 
             m_DLGMainSettings.ShowDLGPrinterSelectEvent += new ShowDLGEventHandler(m_DLGMainSettings_ShowDLGPrinterSelectEvent);
             m_DLGMainSettings.ShowDLGNetworkEvent += new ShowDLGEventHandler(Show_DLGNetwork);
@@ -408,6 +409,11 @@ namespace SharkGUI
             m_DLGSystemStatus._Show(this);
         }
 
+        private void ShowDLGMiscSysStat(object sender, ShowDLGEventArgs Event_Args)
+        {
+            m_DLGMiscSysStat._Show(this);
+        }
+
         private void ShowDLGMainStatus(object sender, ShowDLGEventArgs Event_Args)
         {
             m_DLGMainStatus._Show(this);
@@ -695,7 +701,7 @@ namespace SharkGUI
 
         private void HideAllDLGs()
         {
-            // The job info and material dialogs are hidden through their own _Hide; every other
+            // The job info, material and queue editor dialogs are hidden through their own _Hide; every other
             // dialog uses Window.Hide.
             foreach (Window dialog in AllDialogs())
             {
@@ -706,6 +712,10 @@ namespace SharkGUI
                 else if (dialog == m_DLGMaterial)
                 {
                     m_DLGMaterial._Hide();
+                }
+                else if (dialog == m_DLGPrintQueueEdit)
+                {
+                    m_DLGPrintQueueEdit._Hide();
                 }
                 else
                 {
