@@ -93,18 +93,37 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// Holds the pollers' THREAD_MUTEX while the program's socket is connected, so the next poll pass
-        /// (or call) that takes the mutex runs on that connection.
+        /// Takes the pollers' THREAD_MUTEX until disposed: a poll pass or call that takes the mutex after
+        /// it runs on the connection made while it was held.
         /// </summary>
-        public void ConnectNextPass()
+        public IDisposable Hold()
         {
             Mutex mutex;
             try { mutex = Mutex.OpenExisting("THREAD_MUTEX"); }
             catch (WaitHandleCannotBeOpenedException) { mutex = new Mutex(false, "THREAD_MUTEX"); }
             try { mutex.WaitOne(); }
             catch (AbandonedMutexException) { }
-            Connect();
-            mutex.ReleaseMutex();
+            return new Release(mutex);
+        }
+
+        sealed class Release : IDisposable
+        {
+            readonly Mutex _mutex;
+            public Release(Mutex mutex) { _mutex = mutex; }
+            public void Dispose() { _mutex.ReleaseMutex(); }
+        }
+
+        /// <summary>Connects the program's socket for the next pass or call that takes THREAD_MUTEX.</summary>
+        public void ConnectNextPass()
+        {
+            using (Hold()) Connect();
+        }
+
+        /// <summary>Waits until the stand-in holds the value (a command sent on another thread).</summary>
+        public void WaitFor(string key, string value)
+        {
+            for (int i = 0; i < 200 && Get(key) != value; i++) Thread.Sleep(50);
+            Assert.Equal(value, Get(key));
         }
 
         public void Dispose()
