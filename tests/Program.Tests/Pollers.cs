@@ -51,12 +51,19 @@ namespace Program.Tests
             }
         }
 
-        /// <summary>Runs the next pass on a fresh connection and returns what it raised, in order.</summary>
-        public Pass NextPass(bool connected = true)
+        /// <summary>
+        /// Runs the next pass and returns what it raised, in order. whileHeld runs while the test holds
+        /// THREAD_MUTEX, before the pass (a poller that stopped after a failure is resumed there).
+        /// </summary>
+        public Pass NextPass(bool connected = true, Action whileHeld = null)
         {
             lock (_events) _events.Clear();
             _started.Reset();
-            if (connected) _modeler.ConnectNextPass();
+            using (_modeler.Hold())
+            {
+                if (connected) _modeler.Connect();
+                if (whileHeld != null) whileHeld();
+            }
             Assert.True(_started.Wait(TimeSpan.FromSeconds(30)), "no poll pass ran");
             // The pass holds THREAD_MUTEX until it ends.
             using (_modeler.Hold()) { }
@@ -77,8 +84,13 @@ namespace Program.Tests
 
     public class JobThreadPoller : Poller
     {
-        // The print screens join the queue to the job thread before it starts.
-        public JobThreadPoller() : base(JobThread.Instance) { JobQueue.Instance.initQueue(false); Start(); }
+        // The print screens listen to the queue and join it to the job thread before it starts.
+        public JobThreadPoller() : base(JobThread.Instance)
+        {
+            JobQueue.Instance.UpdateQueue += sender => { };
+            JobQueue.Instance.initQueue(false);
+            Start();
+        }
     }
 
     public class SettingsThreadPoller : Poller
