@@ -113,6 +113,20 @@ namespace Program.Tests
             public void Dispose() { _mutex.ReleaseMutex(); }
         }
 
+        /// <summary>
+        /// Runs a program call that takes THREAD_MUTEX itself (the mutex is re-entrant for its owner)
+        /// on a connection to the stand-in.
+        /// </summary>
+        public T Call<T>(Func<T> call)
+        {
+            using (Hold()) { Connect(); return call(); }
+        }
+
+        public void Call(Action call)
+        {
+            Call(() => { call(); return 0; });
+        }
+
         /// <summary>Connects the program's socket for the next pass or call that takes THREAD_MUTEX.</summary>
         public void ConnectNextPass()
         {

@@ -30,16 +30,6 @@ namespace Program.Tests
             return _poller.NextPass(whileHeld: () => _queue.pauseUpdates(false));
         }
 
-        /// <summary>A queue edit on its own connection, while the queue editor has polling paused.</summary>
-        void Edit(System.Action edit)
-        {
-            using (_modeler.Hold())
-            {
-                _modeler.Connect();
-                edit();
-            }
-        }
-
         [Fact]
         public void PollingListsTheQueueAndTheCurrentJob()
         {
@@ -83,10 +73,10 @@ namespace Program.Tests
             Poll();
             _queue.pauseUpdates(true);
 
-            Edit(() => _queue.DeleteJob(_queue.Single(j => j.JobID == 1002)));
+            _modeler.Call(() => _queue.DeleteJob(_queue.Single(j => j.JobID == 1002)));
             Assert.Equal("1001,1003", _modeler.Get("queue.pending"));
 
-            Edit(() => _queue.CopyJob(_queue.Single(j => j.JobID == 1001)));
+            _modeler.Call(() => _queue.CopyJob(_queue.Single(j => j.JobID == 1001)));
             Assert.Equal("1001,1003,1004", _modeler.Get("queue.pending"));
             Assert.Equal(new[] { "Bracket", "clip.stl", "Bracket" }, _queue.Select(j => j.JobName));
             Assert.Contains("Title=Bracket", _modeler.Get("job.1004"));
@@ -110,7 +100,7 @@ namespace Program.Tests
             };
             foreach (System.Action move in moves)
             {
-                Edit(move);
+                _modeler.Call(move);
                 Assert.Equal(string.Join(",", _queue.Select(j => j.JobID)), _modeler.Get("queue.pending"));
             }
         }
@@ -125,7 +115,7 @@ namespace Program.Tests
             _modeler.Set("file.C:\\Jobs\\1002\\preview.png", served);
 
             string saved = null;
-            Edit(() => saved = JobThread.Instance.JobPreview("C:\\Jobs\\1002\\preview.png"));
+            _modeler.Call(() => saved = JobThread.Instance.JobPreview("C:\\Jobs\\1002\\preview.png"));
 
             Assert.EndsWith("preview.png", saved);
             Assert.Equal(png, File.ReadAllBytes(saved));

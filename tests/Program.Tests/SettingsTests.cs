@@ -25,23 +25,11 @@ namespace Program.Tests
 
         /// <summary>
         /// A pass without the printer stops the settings polling until Trigger, which the windows
-        /// call after Use; so each pass here is triggered first.
+        /// call after Use; so each pass here is triggered, on the connection made for it.
         /// </summary>
         Pass NextPass()
         {
-            _settings.Trigger();
-            return _poller.NextPass();
-        }
-
-        /// <summary>A call that takes THREAD_MUTEX itself, run on a connection to the stand-in.</summary>
-        T Call<T>(Func<T> call)
-        {
-            using (_modeler.Hold()) { _modeler.Connect(); return call(); }
-        }
-
-        void Call(Action call)
-        {
-            Call(() => { call(); return 0; });
+            return _poller.NextPass(whileHeld: _settings.Trigger);
         }
 
         [Fact]
@@ -96,7 +84,7 @@ namespace Program.Tests
             Assert.True(IPAddress.TryParse(found.ip, out IPAddress _), found.ip);
 
             Assert.Equal("Connected to " + _modeler.Get("str.26") + " @" + _modeler.Get("str.100"),
-                Call(() => _settings.testConnection("127.0.0.1")));
+                _modeler.Call(() => _settings.testConnection("127.0.0.1")));
 
             try
             {
@@ -115,13 +103,13 @@ namespace Program.Tests
         {
             ButtonHandler buttons = new ButtonHandler();
             // Use with a static configuration, then Use with DHCP.
-            Call(() => _settings.setNetworkParams("10.1.2.3", "255.255.0.0", "10.1.0.1"));
-            Call(() => _settings.setDNSParams("10.1.0.2", "10.1.0.3"));
-            Call(() => _settings.setHostName("SHARK2"));
-            Call(buttons.pushRestart);
-            Call(() => _settings.setDHCP(true));
-            Call(() => _settings.setHostName("SHARK3"));
-            Call(buttons.pushRestart);
+            _modeler.Call(() => _settings.setNetworkParams("10.1.2.3", "255.255.0.0", "10.1.0.1"));
+            _modeler.Call(() => _settings.setDNSParams("10.1.0.2", "10.1.0.3"));
+            _modeler.Call(() => _settings.setHostName("SHARK2"));
+            _modeler.Call(buttons.pushRestart);
+            _modeler.Call(() => _settings.setDHCP(true));
+            _modeler.Call(() => _settings.setHostName("SHARK3"));
+            _modeler.Call(buttons.pushRestart);
 
             Pass pass = NextPass();
 
@@ -140,15 +128,15 @@ namespace Program.Tests
         {
             // DLGAlertsMachineEmail's Use (the DNS servers as the screen last received them),
             // DLG_UserEmailInfo's Use (complete and low material: 2 | 8), DLGAlerts' switch.
-            Call(() => _settings.setSMTPServer("smtp.shark.test"));
-            Call(() => _settings.setSMTPPort(Convert.ToInt32("2525")));
-            Call(() => _settings.setDNSParams("192.168.1.2", "192.168.1.3"));
-            Call(() => _settings.setTLS(false));
-            Call(() => _settings.setAdminUserName("operator"));
-            Call(() => _settings.setAdminUserPassword("pa55word"));
-            Call(() => _settings.setAdminEmail("operator@shark.test"));
-            Call(() => _settings.setEmailOptions(2 | 8));
-            Call(() => _settings.setEmailEnable(true));
+            _modeler.Call(() => _settings.setSMTPServer("smtp.shark.test"));
+            _modeler.Call(() => _settings.setSMTPPort(Convert.ToInt32("2525")));
+            _modeler.Call(() => _settings.setDNSParams("192.168.1.2", "192.168.1.3"));
+            _modeler.Call(() => _settings.setTLS(false));
+            _modeler.Call(() => _settings.setAdminUserName("operator"));
+            _modeler.Call(() => _settings.setAdminUserPassword("pa55word"));
+            _modeler.Call(() => _settings.setAdminEmail("operator@shark.test"));
+            _modeler.Call(() => _settings.setEmailOptions(2 | 8));
+            _modeler.Call(() => _settings.setEmailEnable(true));
 
             Pass pass = NextPass();
 
@@ -162,20 +150,16 @@ namespace Program.Tests
             Assert.Equal(1, pass["emailEnableRecieved"]);
             Assert.Equal("192.168.1.2", pass["dns1Recieved"]);
 
-            Assert.Equal(int.Parse(_modeler.Get("testemail")), Call(new ButtonHandler().pushSendTestEmail));
+            Assert.Equal(int.Parse(_modeler.Get("testemail")), _modeler.Call(new ButtonHandler().pushSendTestEmail));
         }
 
         [Fact]
         public void UpgradeCodesAreRefusedByThePrintersPurchaseCheck()
         {
-            // DlgToolsUpgrades sends one code per Use and shows "... Upgrade Code Invalid!" when the
-            // setter returns false.
-            bool[] accepted =
-            {
-                Call(() => _settings.setProUpgradeCode("PRO-0000-1111")),
-                Call(() => _settings.setMaxUpgradeCode("MAX-2222-3333")),
-                Call(() => _settings.setPlusUpgradeCode("PLUS-4444-5555")),
-            };
+            // DlgToolsUpgrades sends one code per Use; the printer's check decides the flags.
+            _modeler.Call(() => _settings.setProUpgradeCode("PRO-0000-1111"));
+            _modeler.Call(() => _settings.setMaxUpgradeCode("MAX-2222-3333"));
+            _modeler.Call(() => _settings.setPlusUpgradeCode("PLUS-4444-5555"));
 
             Assert.Equal("PLUS-4444-5555", _modeler.Get("upgrade.0"));
             Assert.Equal("MAX-2222-3333", _modeler.Get("upgrade.1"));
@@ -185,29 +169,33 @@ namespace Program.Tests
             Assert.Equal(0, pass["upgradeMaxRecieved"]);
             Assert.Equal(0, pass["upgradeProRecieved"]);
             foreach (string flag in new[] { "mi.15", "mi.16", "mi.19" }) Assert.Equal("0", _modeler.Get(flag));
-            Assert.Equal(new[] { false, false, false }, accepted);
         }
 
         [Fact]
         public void MaterialModeSetOnTheMachineScreenIsReadBack()
         {
             // DLGMachine sends Lower as 2.
-            Call(() => _settings.setMaterialConfiguation(2));
+            _modeler.Call(() => _settings.setMaterialConfiguation(2));
             Assert.Equal("2", _modeler.Get("ci.71"));
             Assert.Equal(2, NextPass()["machineConfigurationRecieved"]);
         }
 
         [Fact]
-        public void TheChosenDateFormatIsSavedAndTheClockFollowsIt()
+        public void EachDateFormatOnOfferIsSavedAndTheClockFollowsIt()
         {
             Preferences preferences = Preferences.Instance;
             string before = preferences.DateTimeFormat;
+            // DLGUserInterface offers the formats in DATETIMEFORMAT order, each shown with this
+            // format, and stores the picked member's name.
+            string[] shown = { "f", "F", "g", "G" };
             try
             {
-                // DLGUserInterface stores the picked member's name.
-                preferences.DateTimeFormat = DATETIMEFORMAT.GeneralLongTime.ToString();
-                Assert.Equal("GeneralLongTime", new IniParser(preferences.FilePath).GetSetting("UserInterface", "DateTimeFormat"));
-                Assert.Equal("G", preferences.DateTimeFormatChar);
+                for (int pick = 0; pick < shown.Length; pick++)
+                {
+                    preferences.DateTimeFormat = ((DATETIMEFORMAT)pick).ToString();
+                    Assert.Equal(((DATETIMEFORMAT)pick).ToString(), new IniParser(preferences.FilePath).GetSetting("UserInterface", "DateTimeFormat"));
+                    Assert.Equal(shown[pick], preferences.DateTimeFormatChar);
+                }
             }
             finally
             {

@@ -54,11 +54,7 @@ namespace Program.Tests
         [Fact]
         public void ChamberLightIsSetAndTheNextPassReportsIt()
         {
-            using (_modeler.Hold())
-            {
-                _modeler.Connect();
-                MainThread.Instance.pushLight(true);
-            }
+            _modeler.Call(() => MainThread.Instance.pushLight(true));
             Assert.Equal("1", _modeler.Get("light"));
             Assert.Equal(1, _poller.NextPass()["lightstatusRecieved"]);
         }
@@ -113,6 +109,22 @@ namespace Program.Tests
             button();
             _modeler.WaitFor("buttons", buttons);
             Assert.Equal((int)status, _poller.NextPass()["StatusRecieved"]);
+        }
+
+        [Fact]
+        public void MaintenanceHmsFillingAndPurgingFlagsReachTheirEvents()
+        {
+            _modeler.Set("ci.81", "1");
+            _modeler.Set("ci.83", "2");
+            _modeler.Set("ci.82", "3");
+            _modeler.Set("ci.80", "4");
+
+            Pass pass = _poller.NextPass();
+
+            Assert.Equal(1, pass["PHMaintRecieved"]);
+            Assert.Equal(2, pass["HMSMaintRecieved"]);
+            Assert.Equal(3, pass["PHFillingRecieved"]);
+            Assert.Equal(4, pass["PHPurgingRecieved"]);
         }
 
         [Fact]
