@@ -15,15 +15,16 @@ namespace SharkGUI
 
         public event ScreenUpdate_EventHandler ScreenChanged;
 
-        private MainWindow _window;
         private bool _paused = false;
         private bool _reported = false;
         private bool _isUSB = false;
         private System.Drawing.Rectangle _area;
 
+        /// <summary>
+        /// The window re-lays itself on ScreenChanged; the thread needs nothing else from it.
+        /// </summary>
         public DisplayThread(MainWindow window)
         {
-            _window = window;
         }
 
         /// <summary>
