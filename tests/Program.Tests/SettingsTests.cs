@@ -196,6 +196,12 @@ namespace Program.Tests
                     Assert.Equal(((DATETIMEFORMAT)pick).ToString(), new IniParser(preferences.FilePath).GetSetting("UserInterface", "DateTimeFormat"));
                     Assert.Equal(shown[pick], preferences.DateTimeFormatChar);
                 }
+
+                // A name that is not one of the formats falls back to FullShortTime.
+                preferences.DateTimeFormat = "Weekly";
+                Assert.Equal("f", preferences.DateTimeFormatChar);
+                Assert.Equal("FullShortTime", preferences.DateTimeFormat);
+                Assert.Equal("FullShortTime", new IniParser(preferences.FilePath).GetSetting("UserInterface", "DateTimeFormat"));
             }
             finally
             {
@@ -204,7 +210,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void RulesPlatformSplitMacColonsPaddedAddressesAndDateFormatFallback()
+        public void RulesPlatformSplitMacColonsAndPaddedAddresses()
         {
             _modeler.Set("str.25", "BriviVia 3510 MP 6.0.2");
             _modeler.Set("str.104", "0A1B2C3D4E5F");
@@ -227,21 +233,6 @@ namespace Program.Tests
             Assert.Equal("0", pass["gatewayRecieved"]);
             Assert.Equal("8.8.4.4", pass["dns1Recieved"]);
             Assert.False(pass.Raised("dns2Recieved"));
-
-            // A date format name that is not one of the formats falls back to FullShortTime.
-            Preferences preferences = Preferences.Instance;
-            string before = preferences.DateTimeFormat;
-            try
-            {
-                preferences.DateTimeFormat = "Weekly";
-                Assert.Equal("f", preferences.DateTimeFormatChar);
-                Assert.Equal("FullShortTime", preferences.DateTimeFormat);
-                Assert.Equal("FullShortTime", new IniParser(preferences.FilePath).GetSetting("UserInterface", "DateTimeFormat"));
-            }
-            finally
-            {
-                preferences.DateTimeFormat = before;
-            }
         }
     }
 }
