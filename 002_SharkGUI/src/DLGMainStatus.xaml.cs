@@ -156,6 +156,7 @@ namespace SharkGUI {
                 _AlertMessageMaterial = txt;
                 _CurrentMsgBx = new DLGMessageBox(MessageBoxButton.OK);
                 MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx = null;
             }
             else if (txt != _AlertMessageMaterial && _CurrentMsgBx != null)
             {
@@ -183,6 +184,7 @@ namespace SharkGUI {
                 _AlertMessage = txt;
                 _CurrentMsgBx = new DLGMessageBox();
                 MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx = null;
                 if (msgResult == MessageBoxResult.Yes)
                 {
                     _buttonPush.pushYes();
@@ -208,6 +210,7 @@ namespace SharkGUI {
                 _AlertMessage = txt;
                 _CurrentMsgBx = new DLGMessageBox(MessageBoxButton.OK);
                 MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx = null;
                 _buttonPush.pushYes();
                 _AlertMessage = "";
             }
@@ -216,6 +219,7 @@ namespace SharkGUI {
                 _AlertMessage = txt;
                 _CurrentMsgBx = new DLGMessageBox(MessageBoxButton.OKCancel);
                 MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx = null;
                 // Only Cancel is passed on, as abort. OK sends nothing and leaves the machine to
                 // carry on.
                 if (msgResult == MessageBoxResult.Cancel)
