@@ -280,8 +280,12 @@ namespace JalnoRia
             packet.cmd = 6;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            // Fixed at 12 rather than computed from the struct size.
-            packet.lsb_packet_length = 12;
+            // The length counts the table id, the key and the fixed-size text field.
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            // These fields are kept in host order, so they are swapped here. The table and key
+            // are those that GetModelerParameter reads the same parameter from.
+            packet.database_id = IPAddress.HostToNetworkOrder(25);
+            packet.database_key = IPAddress.HostToNetworkOrder((int)param);
             packet.key_value = value;
             this.SendStuff(StructToBytes(packet), secure);
             int ackCode = this.ReceiveAck(secure);
@@ -482,9 +486,8 @@ namespace JalnoRia
                 JobCmd.lsb_packet_length = (byte)(4);
                 // [0] represents max number of entries
                 //  if ackCode is greater than 4, then there was at least 1 specified queue. 
-                if (resultData.Length > 2)
+                for (int i = 0; i < resultData[0] && 2 + 2 * i < resultData.Length; i++)
                 {
-                    int i = 0;
                     JobCmd.Key = resultData[2 + 2 * i];
 
                     this.SendStuff(StructToBytes(JobCmd), secure);
@@ -649,33 +652,35 @@ namespace JalnoRia
             BriviVia30003500ErrorCodeEnums.CMD_ACK responseType = BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_OK;
             int ackLength = ReceiveAck(secure, ref responseType);
             // FileMode.Create truncates any existing file, even if the modeler then returns no
-            // data. An exception while receiving leaves the stream open.
-            System.IO.FileStream File = new FileStream(pathToSaveAcquiredFileAs, FileMode.Create, FileAccess.Write);
-            while (ackLength > 0)
+            // data. The using block closes the file also when receiving throws.
+            using (System.IO.FileStream File = new FileStream(pathToSaveAcquiredFileAs, FileMode.Create, FileAccess.Write))
             {
-                File.Write(this.ReceiveBytes(ackLength, secure), 0, ackLength);
-                if (BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_MORE_DATA == responseType)
+                while (ackLength > 0)
                 {
-                    packet.cmd = 38;
-                    packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
-                    packet.msb_packet_length = 0;
-                    packet.lsb_packet_length = (byte)(fileNameToGetFromModeler.Length + 1);
+                    File.Write(this.ReceiveBytes(ackLength, secure), 0, ackLength);
+                    if (BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_MORE_DATA == responseType)
+                    {
+                        packet.cmd = 38;
+                        packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
+                        packet.msb_packet_length = 0;
+                        packet.lsb_packet_length = (byte)(fileNameToGetFromModeler.Length + 1);
 
-                    byte[] continue_Databuffer = Enumerable.Repeat((byte)0x00, 4 + fileNameToGetFromModeler.Length + 1).ToArray();
+                        byte[] continue_Databuffer = Enumerable.Repeat((byte)0x00, 4 + fileNameToGetFromModeler.Length + 1).ToArray();
 
-                    Buffer.BlockCopy(StructToBytes(packet), 0, continue_Databuffer, 0, 4);
-                    Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(fileNameToGetFromModeler), 0, continue_Databuffer, 4, fileNameToGetFromModeler.Length);
+                        Buffer.BlockCopy(StructToBytes(packet), 0, continue_Databuffer, 0, 4);
+                        Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(fileNameToGetFromModeler), 0, continue_Databuffer, 4, fileNameToGetFromModeler.Length);
 
-                    this.SendStuff(continue_Databuffer, secure);
-                    responseType = BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_OK;
-                    ackLength = ReceiveAck(secure, ref responseType);
+                        this.SendStuff(continue_Databuffer, secure);
+                        responseType = BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_OK;
+                        ackLength = ReceiveAck(secure, ref responseType);
 
+                    }
+                    else { ackLength = 0; }
                 }
-                else { ackLength = 0; }
+                File.Close();
             }
-            File.Close();
-            // True only when the last header was CMD_OK. An error status leaves responseType as
-            // CMD_OK (ReceiveAck does not overwrite it), so an error reply also returns true.
+            // True only when the last header was CMD_OK. ReceiveAck stores an error status in
+            // responseType, so an error reply returns false.
             return (BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_OK == responseType);
         }
         public int SetChamberLight(Boolean on)
@@ -877,6 +882,9 @@ namespace JalnoRia
             int dataSize = Marshal.SizeOf(Cmd);
             byte[] dataAsBytes = new byte[dataSize];
             IntPtr ptr = Marshal.AllocHGlobal(dataSize);
+            // The marshaller writes the text only up to its terminator, so the buffer is zeroed
+            // first and the rest of the text field goes out as zeros.
+            Marshal.Copy(dataAsBytes, 0, ptr, dataSize);
             Marshal.StructureToPtr(Cmd, ptr, true);
             Marshal.Copy(ptr, dataAsBytes, 0, dataSize);
             Marshal.FreeHGlobal(ptr);
@@ -928,11 +936,12 @@ namespace JalnoRia
             if (recvlen < 4)
                 throw new Exception("Ack packet length was not correct. Expected " + 4 + " but received " + recvlen);
 
-            // Any status other than CMD_OK or CMD_MORE_DATA returns 0 and leaves ackResponse as
-            // the caller set it, so callers see "no payload" rather than an exception. The payload
-            // for such a reply, if any, is never read from the stream.
+            // Any status other than CMD_OK or CMD_MORE_DATA is stored in ackResponse and returns
+            // 0, so callers see "no payload" rather than an exception. The payload for such a
+            // reply, if any, is never read from the stream.
             if ((BriviVia30003500ErrorCodeEnums.CMD_ACK)receivedAckBytes[0] != BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_OK && BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_MORE_DATA != (BriviVia30003500ErrorCodeEnums.CMD_ACK)receivedAckBytes[0])
             {
+                ackResponse = (BriviVia30003500ErrorCodeEnums.CMD_ACK)receivedAckBytes[0];
                 return 0;
             }
             else
@@ -1019,29 +1028,31 @@ namespace JalnoRia
 
             IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);      // port must match server program
 
-            Socket sendSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-            sendSocket.Connect(remoteEP);
+            using (Socket sendSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                sendSocket.Connect(remoteEP);
 
-            int size = Marshal.SizeOf(packet);
-            byte[] arr = new byte[size];
+                int size = Marshal.SizeOf(packet);
+                byte[] arr = new byte[size];
 
-            IntPtr ptr = Marshal.AllocHGlobal(size);
-            Marshal.StructureToPtr(packet, ptr, true);
-            Marshal.Copy(ptr, arr, 0, size);
-            Marshal.FreeHGlobal(ptr);
+                IntPtr ptr = Marshal.AllocHGlobal(size);
+                Marshal.StructureToPtr(packet, ptr, true);
+                Marshal.Copy(ptr, arr, 0, size);
+                Marshal.FreeHGlobal(ptr);
 
-            sendSocket.Send(arr);
+                sendSocket.Send(arr);
 
-            byte[] MessageBytes = new byte[1024];
-            int num = sendSocket.Receive(MessageBytes);
+                byte[] MessageBytes = new byte[1024];
+                int num = sendSocket.Receive(MessageBytes);
 
-            char[] delimiter = new char[num];
+                char[] delimiter = new char[num];
 
-            Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
-            utf8Decoder.GetChars(MessageBytes, 0, num, delimiter, 0);
+                Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
+                utf8Decoder.GetChars(MessageBytes, 0, num, delimiter, 0);
 
-            String message = new String(delimiter);
-            return message;
+                String message = new String(delimiter);
+                return message;
+            }
 
         }
 
@@ -1062,15 +1073,20 @@ namespace JalnoRia
             {
                 // The named mutex is system-wide, so it serialises access across processes that
                 // use this name, not just within this object.
-                _comMutex = Mutex.OpenExisting("COM_MUTEX");
+                if (_comMutex == null) _comMutex = Mutex.OpenExisting("COM_MUTEX");
                 _comMutex.WaitOne();
+            }
+            catch (AbandonedMutexException)
+            {
+                // The wait still took ownership; the previous owner ended without releasing it.
             }
             catch
             {
-                // The mutex is created already owned (true), so there is no WaitOne on this path.
-                // If another process creates it at the same moment, this call neither owns nor
-                // waits for it.
-                _comMutex = new Mutex(true, "COM_MUTEX");
+                // The mutex is created already owned (true). If another process created it at
+                // the same moment, this call opens it unowned and waits for it instead.
+                bool createdNew;
+                _comMutex = new Mutex(true, "COM_MUTEX", out createdNew);
+                if (!createdNew) _comMutex.WaitOne();
             }
         }
 
@@ -1083,7 +1099,8 @@ namespace JalnoRia
 
             try
             {
-                _comMutex = Mutex.OpenExisting("COM_MUTEX");
+                // The handle opened by Lock is reused, so repeated calls open no new handles.
+                if (_comMutex == null) _comMutex = Mutex.OpenExisting("COM_MUTEX");
             }
             catch
             {

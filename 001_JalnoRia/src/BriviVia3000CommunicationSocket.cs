@@ -39,7 +39,7 @@ namespace JalnoRia
         private static bool m_bConnectAsync = false;
 
         // Only valid formatted IP Addresses allowed to setup the client
-        static Regex regIP = new Regex(@"(?<First>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Second>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Third>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Fourth>2[0-4]\d|25[0-5]|[01]?\d\d?)",
+        static Regex regIP = new Regex(@"^(?<First>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Second>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Third>2[0-4]\d|25[0-5]|[01]?\d\d?)\.(?<Fourth>2[0-4]\d|25[0-5]|[01]?\d\d?)$",
         RegexOptions.Compiled | RegexOptions.IgnorePatternWhitespace | RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
         /// <param name="host"></param>
@@ -63,8 +63,8 @@ namespace JalnoRia
 
             System.Net.IPAddress ipAddress = null;
 
-            // The regex is not anchored, so any host that contains a dotted quad passes and is
-            // handed to IPAddress.Parse.
+            // The regex is anchored, so only a host that is a dotted quad is handed to
+            // IPAddress.Parse; any other name is resolved through DNS.
             if (IsValidIP(host))
             {
                 ipAddress = System.Net.IPAddress.Parse(host);
@@ -72,41 +72,48 @@ namespace JalnoRia
             else
             {
                 System.Net.IPHostEntry ipHostInfo = System.Net.Dns.GetHostEntry(host);
-                // The loop keeps the last address that is not IPv6 link-local, so with several
-                // addresses the final one wins. If every address is link-local, or the list is
-                // empty, ipAddress stays null and creating the endpoint throws.
+                // The loop keeps the last IPv4 address, so with several addresses the final one
+                // wins. If there is none, ipAddress stays null and creating the endpoint throws.
                 for (int i = 0; i <= ipHostInfo.AddressList.Length - 1; i++)
                 {
-                    // Skip IPv6 link-local addresses
-                    if (!(ipHostInfo.AddressList[i].IsIPv6LinkLocal))
+                    // Skip IPv6 addresses (the socket below is IPv4 only), link-local or not
+                    if (!(ipHostInfo.AddressList[i].IsIPv6LinkLocal) && ipHostInfo.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
                     {
                         ipAddress = ipHostInfo.AddressList[i];
                     }
                 }	
             }
            
-            // The socket is always InterNetwork, so an IPv6 address picked from DNS will fail on
-            // connect.
+            // The socket is always InterNetwork, which is why only IPv4 addresses are picked from
+            // DNS.
             System.Net.IPEndPoint remoteEP = new System.Net.IPEndPoint(ipAddress, port);
 
-            /// Setup a network client socket
+            /// Setup a network client socket; a socket left by an earlier call is closed first
+            EndClient();
             client = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp);
 
-            // connectDone is never reset, so after the first async connect later calls to WaitOne
-            // return at once.
+            // connectDone is reset before each async connect, so WaitOne waits for this one.
             if (connectAsync == true)
             {
+                connectDone.Reset();
                 /// Start the async connection to  the server
                 client.BeginConnect(remoteEP, new AsyncCallback(BriviVia30003500CommunicationSocket.ConnectCallback), client);
                 /// Wait for the connection to connect
                 connectDone.WaitOne();
+                // ConnectCallback signals a failed connect too; the socket is then not connected.
+                if (client.Connected == false)
+                {
+                    EndClient();
+                    throw new System.Net.Sockets.SocketException((int)System.Net.Sockets.SocketError.NotConnected);
+                }
             }
             else
             {
                 // The 1000 ms receive timeout is set only on the synchronous path; async receives
                 // have no timeout.
                 client.ReceiveTimeout = 1000;
-                client.Connect(remoteEP);
+                try { client.Connect(remoteEP); }
+                catch { EndClient(); throw; }
             }
         }
 
@@ -137,12 +144,18 @@ namespace JalnoRia
             // Retrieve the socket from the state object
             System.Net.Sockets.Socket client = (System.Net.Sockets.Socket)ar.AsyncState;
 
-            // Complete the connection
-            client.EndConnect(ar);
-
-            // Runs on a thread pool thread; if EndConnect throws, connectDone is never set and
-            // CreateClient waits forever.
-            Console.WriteLine("Socket connected to {0}", client.RemoteEndPoint.ToString());
+            // Runs on a thread pool thread, so a failed connect is caught here and connectDone is
+            // still set; CreateClient then finds the socket not connected.
+            try
+            {
+                // Complete the connection
+                client.EndConnect(ar);
+                Console.WriteLine("Socket connected to {0}", client.RemoteEndPoint.ToString());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Socket connect failed: " + e.Message);
+            }
 
             //Signal that the connect is complete
             connectDone.Set();
@@ -161,15 +174,17 @@ namespace JalnoRia
 
              if (m_bConnectAsync == true)
              {
+                 // Reset so that receiveDone signals this receive, not an earlier one.
+                 receiveDone.Reset();
                  // Receive messages asynchronously
                  client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0,
                      new AsyncCallback(BriviVia30003500CommunicationSocket.ReceiveCallback), state);
              }
              else
              {
-                 // The synchronous read fills a local buffer that is then discarded, so the
-                 // received bytes go nowhere.
-                 client.Receive(state.buffer);
+                 // The synchronous read fills the state buffer, and what it read becomes the
+                 // response.
+                 response = Encoding.ASCII.GetString(state.buffer, 0, client.Receive(state.buffer));
              }
 
         }
@@ -184,17 +199,24 @@ namespace JalnoRia
             StateObject state = (StateObject)ar.AsyncState;
             System.Net.Sockets.Socket client = state.workSocket;
 
-            // Read from socket and see if there is more data
-            int bytesRead = client.EndReceive(ar);
-            // Zero bytes means the peer closed the connection; only then is the collected text
-            // copied to response.
+            // Read from socket and see if there is more data. Runs on a thread pool thread, so a
+            // failed read (e.g. the peer reset the connection) is caught and still signalled.
+            int bytesRead;
+            try { bytesRead = client.EndReceive(ar); }
+            catch (Exception e)
+            {
+                Console.WriteLine("Socket receive failed: " + e.Message);
+                receiveDone.Set();
+                return;
+            }
+            // Zero bytes means the peer closed the connection; the collected text is copied to
+            // response then, and when a read ends short of a full buffer.
             if (bytesRead > 0)
             {
                 state.sb.Append(Encoding.ASCII.GetString(state.buffer, 0, bytesRead));
 
-                // Compares against the socket's ReceiveBufferSize, not StateObject.BufferSize
-                // (256), so a full 256-byte read is usually treated as the end of the message.
-                if (bytesRead == client.ReceiveBufferSize)
+                // A full 256-byte read (StateObject.BufferSize) may have more behind it.
+                if (bytesRead == StateObject.BufferSize)
                 {
                     // Get the rest of the data.
                     client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0,
@@ -203,14 +225,15 @@ namespace JalnoRia
                 else
                 {
                     // All read
+                    response = state.sb.ToString();
                     // Signal that all bytes have been received.
                     receiveDone.Set();
                 }
             }
             else
             {
-                // A reply of exactly one character is not copied to response.
-                if (state.sb.Length > 1)
+                // An empty reply is not copied to response.
+                if (state.sb.Length > 0)
                 {
                     // Get Server response.
                     response = state.sb.ToString();
@@ -240,10 +263,11 @@ namespace JalnoRia
         public static void Send(byte[] byteData)
         {
            
-            // Async sends are not awaited here; sendDone is set by SendCallback and never reset by
-            // this class.
+            // Async sends are not awaited here; sendDone is reset before each send and set by
+            // SendCallback.
             if (m_bConnectAsync == true)
             {
+                sendDone.Reset();
                 // Begin sending the data to the remote device.
                 client.BeginSend(byteData, 0, byteData.Length, 0,
                     new AsyncCallback(BriviVia30003500CommunicationSocket.SendCallback), client);
@@ -314,11 +338,10 @@ namespace JalnoRia
             packet[2] = 0x00;
             packet[3] = 0x00;
 
-            // Send the ping message across the LAN via UDP to port 22377
-            socket.Send(packet, packet.Length, destEP);
-
-            // Close port for sending
-            socket.Close();
+            // Send the ping message across the LAN via UDP to port 22377, and close the port for
+            // sending even when the send fails
+            try { socket.Send(packet, packet.Length, destEP); }
+            finally { socket.Close(); }
 
             // Open port to listen on for broadcast back messages
             socket = new System.Net.Sockets.UdpClient(groupEP);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace JalnoRia
 {
@@ -94,47 +95,47 @@ namespace JalnoRia
                 EmailOptions.emailOnBuildComplete = ((EmailOptionsInt & 0x2) != 0 );
                 EmailOptions.emailOnBuildAbort = ((EmailOptionsInt & 0x4) != 0 );
                 EmailOptions.emailOnLowCartridge = ((EmailOptionsInt & 0x8) != 0 );
-                // True when any of the four low bits is set, not only when all are. For example
-                // 0x2 gives false for start, abort and low cartridge but true for emailOnAll.
-                EmailOptions.emailOnAll = ((EmailOptionsInt & 0xF) != 0 );
+                // True only when all four low bits are set. For example 0x2 gives false for
+                // start, abort, low cartridge and emailOnAll.
+                EmailOptions.emailOnAll = ((EmailOptionsInt & 0xF) == 0xF );
             }
 
             if(dataDictionary.ContainsKey("Total Part Weight"))
             {
-                // Parse uses the current culture, so a decimal point in the report is read by the
-                // machine's regional settings.
-                TotalWeightPart = double.Parse(dataDictionary["Total Part Weight"]);
+                // The report always writes a decimal point, so every number is parsed with the
+                // invariant culture, whatever the machine's regional settings.
+                TotalWeightPart = double.Parse(dataDictionary["Total Part Weight"], CultureInfo.InvariantCulture);
             } 
             else if(dataDictionary.ContainsKey("Material 1 Weight"))
             {
-                TotalWeightPart += double.Parse(dataDictionary["Material 1 Weight"]);
+                TotalWeightPart += double.Parse(dataDictionary["Material 1 Weight"], CultureInfo.InvariantCulture);
             }
 
             if(dataDictionary.ContainsKey("Total PartB Weight"))
             {
-                TotalWeightPartB = double.Parse(dataDictionary["Total PartB Weight"]);
+                TotalWeightPartB = double.Parse(dataDictionary["Total PartB Weight"], CultureInfo.InvariantCulture);
             } 
             else if(dataDictionary.ContainsKey("Material 2 Weight"))
             {
-                TotalWeightPart += double.Parse(dataDictionary["Material 2 Weight"]);
+                TotalWeightPartB += double.Parse(dataDictionary["Material 2 Weight"], CultureInfo.InvariantCulture);
             }
 
             if(dataDictionary.ContainsKey("Total Support Weight"))
             {
-                TotalWeightSupport = double.Parse(dataDictionary["Total Support Weight"]);
+                TotalWeightSupport = double.Parse(dataDictionary["Total Support Weight"], CultureInfo.InvariantCulture);
             }
 
             if(dataDictionary.ContainsKey("X Extent"))
             {
-                extents.X = double.Parse(dataDictionary["X Extent"]);
+                extents.X = double.Parse(dataDictionary["X Extent"], CultureInfo.InvariantCulture);
             }
             if(dataDictionary.ContainsKey("Y Extent"))
             {
-                extents.Y = double.Parse(dataDictionary["Y Extent"]);
+                extents.Y = double.Parse(dataDictionary["Y Extent"], CultureInfo.InvariantCulture);
             }
             if(dataDictionary.ContainsKey("Z Extent"))
             {
-                extents.Z = double.Parse(dataDictionary["Z Extent"]);
+                extents.Z = double.Parse(dataDictionary["Z Extent"], CultureInfo.InvariantCulture);
             }
 
             if (dataDictionary.ContainsKey("BuildFilePreview"))

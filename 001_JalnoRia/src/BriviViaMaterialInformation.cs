@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace JalnoRia
 {
@@ -80,7 +81,9 @@ namespace JalnoRia
                 type = dataDictionary["Type"];
                 batch = int.Parse(dataDictionary["Batch"]);
                 expiration = int.Parse(dataDictionary["Expiration"]);
-                level = double.Parse(dataDictionary["Level"]);
+                // The report writes a decimal point, so the level is read with the invariant
+                // culture, whatever the machine's regional settings.
+                level = double.Parse(dataDictionary["Level"], CultureInfo.InvariantCulture);
 
                 if (dataDictionary.ContainsKey("Color"))
                     color = dataDictionary["Color"];

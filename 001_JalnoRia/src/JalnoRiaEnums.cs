@@ -4,6 +4,7 @@ using Chilkat;
 using System.Net;
 using System.Windows;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 
 namespace JalnoRia
 {
@@ -616,8 +617,10 @@ namespace JalnoRia
             public Int32 database_key;
 
             /// <summary>
-            /// A variable-length string, so this struct has no fixed wire size.
+            /// Sent as text in a fixed field of 244 bytes, NUL-terminated, so the struct is 256
+            /// bytes on the wire; longer text is cut to 243 characters.
             /// </summary>
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 244)]
             public String key_value;
         }
 

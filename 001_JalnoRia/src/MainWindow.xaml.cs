@@ -105,10 +105,9 @@ namespace JalnoRia
             listBox1.Items.Add(jobInfo.ToString());
             //get the png image
             String pngFilePath = "c:\\AcquiredPNGFromModeler.png";
-            // The image is still loaded from the fixed path even when the download fails, so a
-            // file left from an earlier job may be shown, or BitmapImage may throw if no such file
-            // exists.
-            if (false == pcom.GetFile(jobInfo.BuildPreviewImageFilePath, pngFilePath)) { MessageBox.Show("Get PNG file '" + jobInfo.BuildPreviewImageFilePath + "' from modeler failed"); }
+            // When the download fails, the error is shown and no image is loaded, so no file left
+            // from an earlier job is shown as this job's preview.
+            if (false == pcom.GetFile(jobInfo.BuildPreviewImageFilePath, pngFilePath)) { MessageBox.Show("Get PNG file '" + jobInfo.BuildPreviewImageFilePath + "' from modeler failed"); return; }
             // The path must be absolute, because UriKind.Absolute rejects relative paths.
             Uri uriForImageFile = new Uri(pngFilePath, UriKind.Absolute);
             imgBoxJobPreview.Source = new BitmapImage(uriForImageFile);

@@ -48,7 +48,9 @@ public static class Commands
         {
             case 5: // Get_Database_String: G(25, key)
                 return id == 25 ? Text(State.Get("str." + key)) : new Reply(Ack.INVALID_TABLE_ID);
-            case 6: // Set_Database_String: the client sends a pointer, never the text
+            case 6: // Set_Database_String: (25, key), then the text as a C string in a fixed field
+                if (id != 25) return new Reply(Ack.INVALID_TABLE_ID);
+                State.Set("str." + key, CString(body, 8, body.Length));
                 return new Reply(Ack.OK);
             case 41: // Get_Database_Value: G(5 or 23, key)
                 return Table(id) is string t ? Number(State.Get(t + key)) : new Reply(Ack.INVALID_TABLE_ID);
