@@ -84,9 +84,16 @@ namespace SharkGUI
 
                 foreach (string fileToDel in fileList)
                 {
-                    // The first file that cannot be deleted ends the loop, and the files after it
-                    // stay.
-                    File.Delete(fileToDel);
+                    // A file that cannot be deleted is skipped, and the files after it are still
+                    // deleted.
+                    try
+                    {
+                        File.Delete(fileToDel);
+                    }
+                    catch (Exception ex)
+                    {
+                        Debug.WriteLine("Exception during file cleanup: '" + ex.Message + "'");
+                    }
                 }
             }
             catch(Exception ex)

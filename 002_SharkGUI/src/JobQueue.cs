@@ -265,7 +265,7 @@ namespace SharkGUI
 
         public void MoveJobToBottom(int idx)
         {
-            if (idx > 0)
+            if (idx < this.Count - 1)
             {
                 JobRecord temp = this[idx];
                 this.RemoveAt(idx);

@@ -129,19 +129,24 @@ using JalnoRia;
             }
 
             /// <summary>
-            /// Connect and JobMove are not wrapped in try, so a failure here propagates to the
-            /// caller with the lock still held and the connection not closed; the same holds for
-            /// the job commands below.
+            /// A failure in Connect or JobMove propagates to the caller after the connection is
+            /// closed and the lock released; the same holds for the job commands below.
             /// </summary>
             public void moveJob(int id, int preid)
             {
 
                 BriviVia30003500Communication communicator = new BriviVia30003500Communication(this.preferences.PrinterConnection);
                 Lock();
-                communicator.Connect();
-                communicator.JobMove(id, preid);
-                communicator.Close();
-                UnLock();
+                try
+                {
+                    communicator.Connect();
+                    communicator.JobMove(id, preid);
+                }
+                finally
+                {
+                    communicator.Close();
+                    UnLock();
+                }
             }
 
             public void deleteJob(int id)
@@ -149,12 +154,18 @@ using JalnoRia;
 
                 BriviVia30003500Communication communicator = new BriviVia30003500Communication(this.preferences.PrinterConnection);
                 Lock();
-                communicator.Connect();
-                // The byte passed to JobFirstLastDelete selects the operation: 11 here, 22 for
-                // promote, 23 for demote and 24 for copy.
-                communicator.JobFirstLastDelete((byte)11, id);
-                communicator.Close();
-                UnLock();
+                try
+                {
+                    communicator.Connect();
+                    // The byte passed to JobFirstLastDelete selects the operation: 11 here, 22 for
+                    // promote, 23 for demote and 24 for copy.
+                    communicator.JobFirstLastDelete((byte)11, id);
+                }
+                finally
+                {
+                    communicator.Close();
+                    UnLock();
+                }
             }
 
             public void promoteJob(int id)
@@ -162,10 +173,16 @@ using JalnoRia;
 
                 BriviVia30003500Communication communicator = new BriviVia30003500Communication(this.preferences.PrinterConnection);
                 Lock();
-                communicator.Connect();
-                communicator.JobFirstLastDelete((byte)22, id);
-                communicator.Close();
-                UnLock();
+                try
+                {
+                    communicator.Connect();
+                    communicator.JobFirstLastDelete((byte)22, id);
+                }
+                finally
+                {
+                    communicator.Close();
+                    UnLock();
+                }
             }
 
             public void demoteJob(int id)
@@ -173,10 +190,16 @@ using JalnoRia;
 
                 BriviVia30003500Communication communicator = new BriviVia30003500Communication(this.preferences.PrinterConnection);
                 Lock();
-                communicator.Connect();
-                communicator.JobFirstLastDelete((byte)23, id);
-                communicator.Close();
-                UnLock();
+                try
+                {
+                    communicator.Connect();
+                    communicator.JobFirstLastDelete((byte)23, id);
+                }
+                finally
+                {
+                    communicator.Close();
+                    UnLock();
+                }
             }
 
             public void copyJob(int id)
@@ -184,10 +207,16 @@ using JalnoRia;
 
                 BriviVia30003500Communication communicator = new BriviVia30003500Communication(this.preferences.PrinterConnection);
                 Lock();
-                communicator.Connect();
-                communicator.JobFirstLastDelete((byte)24, id);
-                communicator.Close();
-                UnLock();
+                try
+                {
+                    communicator.Connect();
+                    communicator.JobFirstLastDelete((byte)24, id);
+                }
+                finally
+                {
+                    communicator.Close();
+                    UnLock();
+                }
             }
             /// <summary>
             /// Strips trailing CR, LF and NUL characters that may follow a string parameter read

@@ -160,8 +160,8 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// An empty value leaves the current setting in place. On failure, defaults are written
-        /// back through the property setters, which also save them to the file.
+        /// An empty value leaves the current setting in place. When the file cannot be read, the
+        /// defaults are used; the file, which cannot be opened, is not written.
         /// </summary>
         private void readFile()
         {
@@ -182,8 +182,8 @@ namespace SharkGUI
             }
             catch (Exception DialogException)
             {
-                PrinterConnection = "127.0.0.1";
-                DateTimeFormat = DATETIMEFORMAT.FullShortTime.ToString();
+                _PrinterConnection = "127.0.0.1";
+                _DateTimeFormat = DATETIMEFORMAT.FullShortTime.ToString();
             }
         }
     }

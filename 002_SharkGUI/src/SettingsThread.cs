@@ -89,12 +89,14 @@ namespace SharkGUI
       /// <summary>Triggers an iteration of the background worker (breaks sleep).</summary>
       public void Trigger()
       {
+          // Set before the wake-up, so a woken worker runs the pass, and the one-time block with it.
+          this._updateRun = true;
+          this.doOnce = true;
+
           if (isRunning)
           {
               this.WakeUp();
           }
-
-          this._updateRun = true;
       }
 
       /// <summary>Pauses status updates (e.g., during build).</summary>
@@ -107,6 +109,7 @@ namespace SharkGUI
       public void Resume()
       {
         this._updateRun = true;
+        this.doOnce = true;
       }
 
       /// <summary>
@@ -667,6 +670,7 @@ namespace SharkGUI
                                 if (i == 0 && this.dns1Recieved != null) { this.dns1Recieved(this, new StringEventArgs(this.convertIP(arr[i]))); }
                                 else if (i == 1 && this.dns2Recieved != null) { this.dns2Recieved(this, new StringEventArgs(this.convertIP(arr[i]))); }
                             }
+                            doOnce = false;
                         }
                         rs = this.Trim(comm.GetModelerStatistics());//statistics 
                         if (this.statisticsRecieved != null)

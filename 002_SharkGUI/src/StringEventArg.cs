@@ -39,7 +39,7 @@ namespace SharkGUI
   {
     private double val;
 
-    public DoubleEventArgs(int val)
+    public DoubleEventArgs(double val)
     {
       this.val = val;
     }

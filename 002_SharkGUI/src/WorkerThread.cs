@@ -37,9 +37,10 @@ namespace SharkGUI
                     catch { this.threadMutex = new Mutex(true, "THREAD_MUTEX"); this.threadMutex.ReleaseMutex(); }
                 }
 
-                // Only the first Run starts a thread. A later Run from that worker thread runs
-                // inline, and one from any other thread throws.
-                if (this._thread == null)
+                // Run starts a thread when none has been started or the last one has finished. A
+                // later Run from that worker thread runs inline, and one from any other thread
+                // while it is alive throws.
+                if (this._thread == null || !this._thread.IsAlive)
                 {
                     _thread = new System.Threading.Thread(this.RunThis);
                     _thread.Start();
@@ -127,16 +128,16 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Blocks until the named mutex is acquired. Failures are only logged, so the caller goes
-        /// on without holding the mutex.
+        /// Blocks until the named mutex is acquired, opening it (or creating it before any Run has)
+        /// once for this object. Failures are only logged; an abandoned mutex is still acquired.
         /// </summary>
         public void Lock()
         {
             // Wait until it is safe to enter.
             try
             {
-                Mutex myMutex = Mutex.OpenExisting("THREAD_MUTEX");
-                myMutex.WaitOne();
+                if (this.threadMutex == null) this.threadMutex = new Mutex(false, "THREAD_MUTEX");
+                this.threadMutex.WaitOne();
             }
             catch 
             {
@@ -152,8 +153,7 @@ namespace SharkGUI
             // Release the Mutex.
             try
             {
-                Mutex myMutex = Mutex.OpenExisting("THREAD_MUTEX");
-                myMutex.ReleaseMutex();
+                this.threadMutex.ReleaseMutex();
             }
             catch 
             {

@@ -33,5 +33,27 @@ namespace Program.Tests
             }
             Assert.Equal("127.0.0.1", preferences.PrinterConnection);
         }
+
+        [Fact]
+        public void AFileThatCannotBeOpenedGivesTheDefaults()
+        {
+            Preferences preferences = Preferences.Instance;
+            string active = preferences.FilePath;
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "[UserInterface]\nConnection=printer2.local\nDateTimeFormat=FullLongTime\n");
+            try
+            {
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                    preferences.FilePath = file;
+                }
+                Assert.Equal("127.0.0.1", preferences.PrinterConnection);
+                Assert.Equal("f", preferences.DateTimeFormatChar);
+            }
+            finally
+            {
+                preferences.FilePath = active;
+            }
+        }
     }
 }

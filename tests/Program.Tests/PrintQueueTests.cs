@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using JalnoRia;
 using SharkGUI;
 using Xunit;
@@ -103,6 +105,69 @@ namespace Program.Tests
                 _modeler.Call(move);
                 Assert.Equal(string.Join(",", _queue.Select(j => j.JobID)), _modeler.Get("queue.pending"));
             }
+        }
+
+        [Fact]
+        public void TheFirstJobMovedToTheBottomEndsLastOnThePrinter()
+        {
+            _modeler.Set("queue.pending", "1000,1001,1002");
+            Poll();
+            _queue.pauseUpdates(true);
+
+            _modeler.Call(() => _queue.MoveJobToBottom(0));
+
+            Assert.Equal(new[] { 1001, 1002, 1000 }, _queue.Select(j => j.JobID));
+            Assert.Equal("1001,1002,1000", _modeler.Get("queue.pending"));
+        }
+
+        [Fact]
+        public void AQueueEditThatFailsLeavesThePrinterToTheNextPass()
+        {
+            _modeler.Set("queue.pending", "1000,1001,1002");
+            Poll();
+            _queue.pauseUpdates(true);
+
+            // The printer is gone (nothing connected): each edit fails on the screen's thread,
+            // which lives on, and the printer must still be free for the next pass.
+            System.Action[] edits =
+            {
+                () => _queue.MoveJobUp(1),
+                () => _queue.DeleteJob(_queue[0]),
+                () => _queue.MoveJobToTop(1),
+                () => _queue.MoveJobToBottom(1),
+                () => _queue.CopyJob(_queue[0]),
+            };
+            foreach (System.Action edit in edits)
+            {
+                Exception failed = null;
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                ManualResetEventSlim end = new ManualResetEventSlim();
+                Thread screen = new Thread(() =>
+                {
+                    try { edit(); } catch (Exception e) { failed = e; }
+                    done.Set();
+                    end.Wait();
+                });
+                screen.Start();
+                try
+                {
+                    Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "the edit did not return");
+                    Assert.NotNull(failed);
+                    using (Mutex mutex = Mutex.OpenExisting("THREAD_MUTEX"))
+                    {
+                        bool free = mutex.WaitOne(TimeSpan.FromSeconds(10));
+                        if (free) mutex.ReleaseMutex();
+                        Assert.True(free, "the failed edit still holds THREAD_MUTEX");
+                    }
+                }
+                finally
+                {
+                    end.Set();
+                    screen.Join();
+                }
+            }
+
+            Assert.Equal(new[] { 1000, 1001, 1002 }, Poll().All<List<JobRecord>>("jobRecieved").Single().Select(j => j.JobID));
         }
 
         [Fact]

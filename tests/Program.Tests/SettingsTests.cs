@@ -73,6 +73,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheNetworkDetailsAreReadAgainOnlyAfterATrigger()
+        {
+            Assert.True(NextPass().Raised("ipRecieved"));
+
+            Pass next = _poller.NextPass();
+
+            Assert.Equal(_modeler.Get("stats"), next["statisticsRecieved"]);
+            Assert.False(next.Raised("ipRecieved"));
+            Assert.False(next.Raised("machinetypeRecieved"));
+        }
+
+        [Fact]
         public void PrinterSelectFindsThePrinterTestsItAndSavesTheChoice()
         {
             Preferences preferences = Preferences.Instance;

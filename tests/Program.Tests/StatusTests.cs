@@ -169,5 +169,17 @@ namespace Program.Tests
             _modeler.Set("str.14", "ONLINE");
             Assert.Equal(0, _poller.NextPass()["ChangeCompleteRecieved"]);
         }
+
+        [Fact]
+        public void TheStatusPollingRunsAgainWhenStartedAfterStop()
+        {
+            MainThread.Instance.Stop();
+            for (int i = 0; i < 200 && MainThread.Instance.isRunning; i++) System.Threading.Thread.Sleep(50);
+            Assert.False(MainThread.Instance.isRunning);
+
+            MainThread.Instance.Start();
+
+            Assert.NotEqual((int)JalnoRiaEnums.MODELER_STATUS.MODELER_UNKNOWN_STATE, _poller.NextPass()["StatusRecieved"]);
+        }
     }
 }
