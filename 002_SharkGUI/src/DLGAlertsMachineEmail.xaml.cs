@@ -51,6 +51,7 @@ namespace SharkGUI
             _settingsThread.dns2Recieved += new MessageRecievedDelegate(_settingsThread_dns2Recieved);
             _settingsThread.smtpServerRecieved += new MessageRecievedDelegate(_settingsThread_smtpServerRecieved);
             _settingsThread.smtpPortRecieved += new IntegerRecievedDelegate(_settingsThread_smtpPortRecieved);
+            _settingsThread.adminEmailRecieved += new MessageRecievedDelegate(_settingsThread_adminEmailRecieved);
             _settingsThread.adminUserRecieved += new MessageRecievedDelegate(_settingsThread_adminUserRecieved);
             _settingsThread.adminPasswordRecieved += new MessageRecievedDelegate(_settingsThread_adminPasswordRecieved);
             _settingsThread.smtpTLSRecieved += new IntegerRecievedDelegate(_settingsThread_smtpTLSRecieved);
@@ -100,9 +101,7 @@ namespace SharkGUI
         public string DNSSecServer
         {
             get { return _DNSSecServer; }
-            // Unlike the other setters, this one raises no PropertyChanged, so a received
-            // secondary DNS value does not refresh any bound view.
-            set { _DNSSecServer = value; }
+            set { _DNSSecServer = value; if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("DNSSecServer")); }
         }
         public string UserEmail
         {
@@ -163,11 +162,10 @@ namespace SharkGUI
             }
             string DNSAddr = eventArgs.Text;
             IPAddress dns1;
-            // IPAddress.Parse throws FormatException for text that is not an address, and the
-            // exception escapes this handler. A successful parse is turned back into the
-            // normalised dotted string.
-            dns1 = IPAddress.Parse(DNSAddr);
-            this.DNSServer = dns1.ToString();
+            // Text that is not an address keeps the value shown before. A successful parse is
+            // turned back into the normalised dotted string.
+            if (IPAddress.TryParse(DNSAddr, out dns1))
+                this.DNSServer = dns1.ToString();
         }
 
         void _settingsThread_dns2Recieved(object sender, StringEventArgs eventArgs)
@@ -178,8 +176,8 @@ namespace SharkGUI
             }
             string DNSAddr = eventArgs.Text;
             IPAddress dns2;
-            dns2 = IPAddress.Parse(DNSAddr);
-            this.DNSSecServer = dns2.ToString();
+            if (IPAddress.TryParse(DNSAddr, out dns2))
+                this.DNSSecServer = dns2.ToString();
         }
         void _settingsThread_adminEmailRecieved(object sender, StringEventArgs eventArgs)
         {
@@ -292,9 +290,11 @@ namespace SharkGUI
         private void UseButton_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             _settingsThread.setSMTPServer(SMTPServer);
-            // Convert.ToInt32 throws if the port text is not a whole number, and this happens
-            // before any later setting is sent. A null port text converts to 0.
-            _settingsThread.setSMTPPort(Convert.ToInt32(SMTPPort));
+            // A port text that is not a whole number is not sent, so the printer keeps its port;
+            // the later settings are still sent.
+            int port;
+            if (int.TryParse(SMTPPort, out port))
+                _settingsThread.setSMTPPort(port);
             _settingsThread.setDNSParams(DNSServer, DNSSecServer);
             _settingsThread.setTLS(useTLS);
             _settingsThread.setAdminUserName(UserName);

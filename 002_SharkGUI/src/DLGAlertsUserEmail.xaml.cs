@@ -152,7 +152,7 @@ namespace SharkGUI
             panel.Orientation = Orientation.Horizontal;
             // status Icon
             imgIcon = new Image();
-            imgIconSource = new Uri("pack://application:,,/Images/status/PreBuild.png");
+            imgIconSource = new Uri("pack://application:,,,/Images/status/PreBuild.png");
             imgIcon.Source = new BitmapImage(imgIconSource);
             imgIcon.Height = 20;
             // Both icons carry their owning list entry in Tag, so a handler that gets an icon can
@@ -174,7 +174,7 @@ namespace SharkGUI
             buttonGrid.Children.Add(panel);
             // the next image
             imgIcon = new Image();
-            imgIconSource = new Uri("pack://application:,,/Images/arrowRight2.png");
+            imgIconSource = new Uri("pack://application:,,,/Images/arrowRight2.png");
             imgIcon.Source = new BitmapImage(imgIconSource);
             imgIcon.Height = 45;
             imgIcon.Tag = lstbx;

@@ -138,7 +138,8 @@ namespace SharkGUI
                     LstBxItem = _CompletedLstBxItem;
                     if (i == 0)
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, Job, SCREENTYPE.History));
-                    else if (i == m_JobQueue.Count - 1)
+                    else if (i == m_JobQueue.Count(j => j.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LOG
+                        || j.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LAST) - 1)
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.LAST, Job, SCREENTYPE.History))  ;
                     else
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, Job, SCREENTYPE.History));
@@ -158,7 +159,7 @@ namespace SharkGUI
                     LstBxItem = _AbortedLstBxItem;
                     if (i == 0)
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, Job, SCREENTYPE.Aborted));
-                    else if (i == m_JobQueue.Count - 1)
+                    else if (i == m_JobQueue.Count(j => j.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILD_LAST) - 1)
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.LAST, Job, SCREENTYPE.Aborted));
                     else
                         LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, Job, SCREENTYPE.Aborted));
@@ -215,12 +216,12 @@ namespace SharkGUI
             // prompt and the re-print prompt.
             if (type == SCREENTYPE.Aborted)
             {
-                imageURI = new Uri("pack://application:,,/Icons/copy.png");
+                imageURI = new Uri("pack://application:,,,/Icons/copy.png");
                 lbi.Delete = false;
             }
             else
             {
-                imageURI = new Uri("pack://application:,,/Icons/delete.png");
+                imageURI = new Uri("pack://application:,,,/Icons/delete.png");
                 lbi.Delete = true;
             }
             img.Source  = new System.Windows.Media.Imaging.BitmapImage(imageURI);
@@ -258,7 +259,7 @@ namespace SharkGUI
             //--Button Icon
             gTmp.Children.Add(gContainer);
             img = new Image();
-            imageURI = new Uri("pack://application:,,/Icons/arrow_right.png");
+            imageURI = new Uri("pack://application:,,,/Icons/arrow_right.png");
             img.Source     = new System.Windows.Media.Imaging.BitmapImage(imageURI);
             img.Height     = 40;
             img.Tag        = lbi;

@@ -199,7 +199,7 @@ namespace SharkGUI
 
         private void lbxItmDiagnosticBuilds_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Hide();
+            _Hide();
             ShowDLGDiagnosticBuildEventHandler.Invoke(this, null);
 
         }
@@ -207,7 +207,7 @@ namespace SharkGUI
         private void lbxItmBuildHistory_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
 
-            Hide();
+            _Hide();
             ShowDLGBuildHistoryEventHandler.Invoke(this, null);
 
         }
@@ -218,7 +218,7 @@ namespace SharkGUI
             JobRecord JobRecrd = ((sender as System.Windows.Controls.Image).Tag as JobListBoxItem).JobData;
             ShowDLGEventArgs ShowArgs = new ShowDLGEventArgs(JobRecrd);
 
-            Hide();
+            _Hide();
             ShowDLGJobInfoEventHandler.Invoke(this, ShowArgs);
         }
 
@@ -357,15 +357,13 @@ namespace SharkGUI
             {
                 if (JobRecrd.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING)
                 {
-                    // i counts listed rows, but the LAST check compares it with the full queue
-                    // Count. If some jobs are not UPLOADING, the last listed row can get the
-                    // middle template. Example: 4 jobs with 3 uploading gives i = 0, 1, 2, and
-                    // none of these equals 3.
+                    // i counts listed rows, and the LAST check compares it with the number of
+                    // listed jobs, so the last listed row gets the bottom template.
                     if (i == 0)
                     {
                         _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, JobRecrd));
                     }
-                    else if (i == m_JobQueue.Count - 1)
+                    else if (i == m_JobQueue.Count(j => j.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING) - 1)
                     {
                         _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.LAST, JobRecrd));
 
@@ -430,7 +428,7 @@ namespace SharkGUI
             }
 
 
-            Icon.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,/Icons/connect_good.png"));
+            Icon.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,,/Icons/connect_good.png"));
             Icon.Height = 45;
             Icon.Tag = Item;
             // This is the selection marker. It starts hidden, and
@@ -455,7 +453,7 @@ namespace SharkGUI
             MasterGrd.Children.Add(StkPanel);
 
             Icon = new System.Windows.Controls.Image();
-            Icon.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,/Images/icons/Lines-01-01.png"));
+            Icon.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(@"pack://application:,,,/Images/icons/Lines-01-01.png"));
             Icon.Height = 45;
             Icon.Tag = Item;
             Icon.HorizontalAlignment = System.Windows.HorizontalAlignment.Right;
@@ -627,7 +625,7 @@ namespace SharkGUI
                 {
 
                     // The loop runs once, because the count was checked to be 1. The index is the
-                    // list position of the selected row.
+                    // queue position of the selected row's job.
                     foreach (int Index in JobIndexes)
                     {
                         m_JobQueue.DeleteJob(m_JobQueue.GetJobRecord(Index));

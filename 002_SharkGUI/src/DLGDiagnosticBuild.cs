@@ -88,8 +88,10 @@ namespace SharkGUI {
             DLGComboBox BuildStyle = new DLGComboBox();
             var choices = new System.Collections.Generic.List<string>();
             int choice;
-            // First() throws if the list is empty, so at least one build style must be available
-            // before a job starts.
+            // With no build style on offer there is nothing to choose or send, and the printer keeps
+            // its current mode.
+            if (_AvailableModes.Count == 0)
+                return;
             int first = (int)_AvailableModes.First().Key;
             if (_AvailableModes.Count > 1)
             {
@@ -282,17 +284,19 @@ namespace SharkGUI {
                     amode = amode.TrimEnd('\t').Trim();
                     if (amode.Equals("HDS"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDS, "HDS");
+                        _AvailableModes[JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDS] = "HDS";
                     }
                     else if (amode.Equals("UHD"))
                     {
                         // UHD takes precedence over UHDS: an earlier UHDS entry is dropped, and a
-                        // later UHDS is not added while UHD is present.
+                        // later UHDS is not added while UHD is present. An earlier XHD keeps its
+                        // combined "UHD/XHD" entry.
                         if (_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS))
                         {
                             _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS);
                         }
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD, "UHD");
+                        if (!_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD))
+                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD, "UHD");
                     }
                     else if (amode.Equals("XHD"))
                     {
@@ -309,12 +313,12 @@ namespace SharkGUI {
                     {
                         if (!_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHD))
                         {
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS, "UHDS");
+                            _AvailableModes[JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_UHDS] = "UHDS";
                         }
                     }
                     else if (amode.Equals("HD"))
                     {
-                        _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HD, "HD");
+                        _AvailableModes[JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HD] = "HD";
                     }
                     else if (amode.Equals("HDS"))
                     {
@@ -333,7 +337,7 @@ namespace SharkGUI {
                             _AvailableModes.Remove(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP);
                             _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX, "HDX/HDP");
                         }
-                        else
+                        else if (!_AvailableModes.ContainsKey(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX))
                         {
                             _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDX, "HDX");
                         }
@@ -347,7 +351,7 @@ namespace SharkGUI {
                         }
                         else
                         {
-                            _AvailableModes.Add(JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP, "HDP");
+                            _AvailableModes[JalnoRia.JalnoRiaEnums.BUILD_STYLE.BUILD_HDP] = "HDP";
                         }
 
                     }

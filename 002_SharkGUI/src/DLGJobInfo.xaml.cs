@@ -152,7 +152,7 @@ namespace SharkGUI
         public void _Hide()
         {
             // Resets the preview so a later showing never flashes the previous job's image.
-            Preview.Source = new BitmapImage(new Uri("pack://application:,,/Images/icons/No-preview.png"));
+            Preview.Source = new BitmapImage(new Uri("pack://application:,,,/Images/icons/No-preview.png"));
             Hide();
         }
 
@@ -220,12 +220,12 @@ namespace SharkGUI
                 }
                 catch (Exception)
                 {
-                    Preview.Source = new BitmapImage(new Uri("pack://application:,,/Images/icons/No-preview.png"));
+                    Preview.Source = new BitmapImage(new Uri("pack://application:,,,/Images/icons/No-preview.png"));
                 }
             }
             else
             {
-                Preview.Source = new BitmapImage(new Uri("pack://application:,,/Images/icons/No-preview.png"));
+                Preview.Source = new BitmapImage(new Uri("pack://application:,,,/Images/icons/No-preview.png"));
             }
             Show();
         }

@@ -33,9 +33,8 @@ namespace SharkGUI
             set
             {
                 m_MachineMode = value;
-                // Throws NullReferenceException if nothing has subscribed to PropertyChanged, i.e.
-                // before the binding attaches.
-                PropertyChanged(this, new PropertyChangedEventArgs("MachineMode"));
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("MachineMode"));
             }
         }
         private MATERIALMODE m_MaterialMode;
@@ -45,7 +44,8 @@ namespace SharkGUI
             set
             {
                 m_MaterialMode = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("MaterialMode"));
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("MaterialMode"));
 
             }
         }
@@ -55,7 +55,8 @@ namespace SharkGUI
             set
             {
                 m_FilterFanSpeed = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("FilterFanSpeed"));
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("FilterFanSpeed"));
             }
         }
         #endregion

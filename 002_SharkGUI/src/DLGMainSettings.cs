@@ -45,9 +45,11 @@ namespace SharkGUI
             this.Height = Win.MainGrid.RowDefinitions[1].ActualHeight;
 
             string machinetype = _common.MachineType;
-            // This is the reverse of the machine-type handler's rule: only a 5500 name shows
-            // Machine here. The two can disagree for models on neither list.
-            if (machinetype.Contains("BriviVia 5500"))
+            // Same rule as the machine-type handler, re-applied to the cached type: the listed
+            // models hide Machine and every other name shows it.
+            if (!(machinetype.Contains("BriviVia 3510") || machinetype.Contains("BriviVia 3500") || machinetype.Contains("BriviVia 3000") ||
+                machinetype.Contains("BriviVia CPX") || machinetype.Contains("BriviVia CP") || machinetype.Contains("BriviVia MP") || machinetype.Contains("BriviVia DP") ||
+                machinetype.Contains("BriviVia SD")))
             {
                 lbxItmMachine.Visibility = Visibility.Visible;
             }
@@ -80,9 +82,10 @@ namespace SharkGUI
                     _connection = value;
                     lbxItmPrinterSelect.IsEnabled = true;
                 }
-                // Throws if no handler is attached. The constructor sets Connection before any
-                // binding exists, so PropertyChanged may still be null at that point.
-                PropertyChanged(this, new PropertyChangedEventArgs("Connection"));
+                // The constructor sets Connection before any binding exists, so PropertyChanged
+                // may still be null at that point.
+                if (PropertyChanged != null)
+                    PropertyChanged(this, new PropertyChangedEventArgs("Connection"));
             }
         }
 

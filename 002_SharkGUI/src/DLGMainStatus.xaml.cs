@@ -318,11 +318,11 @@ namespace SharkGUI {
             Uri resourceUri;
             if (btnChamberLight.IsChecked == true)
             {
-                resourceUri = new Uri("pack://application:,,/Icons/light_on.png");
+                resourceUri = new Uri("pack://application:,,,/Icons/light_on.png");
             }
             else
             {
-                resourceUri = new Uri("pack://application:,,/Icons/light_off.png");
+                resourceUri = new Uri("pack://application:,,,/Icons/light_off.png");
             }
             ((Image)btnChamberLight.Content).Source = new System.Windows.Media.Imaging.BitmapImage(resourceUri);
         }
@@ -574,8 +574,8 @@ namespace SharkGUI {
             set
             {
                 // The getter returns the decorated text, so assigning it back would add "
-                // Completed" a second time.
-                m_BuildTimeElasped = value + " Completed";
+                // Completed" a second time. An empty value stays empty.
+                m_BuildTimeElasped = value == "" ? value : value + " Completed";
                 PropertyChanged(this, new PropertyChangedEventArgs("BuildTimeElasped"));
             }
         }
@@ -586,8 +586,8 @@ namespace SharkGUI {
             set
             {
                 // The value is wrapped as "About <value> Remaining". As with the elapsed time,
-                // don't feed the getter back into the setter.
-                m_BuildTimeRemaining = "About " + value + " Remaining";
+                // don't feed the getter back into the setter, and an empty value stays empty.
+                m_BuildTimeRemaining = value == "" ? value : "About " + value + " Remaining";
                 PropertyChanged(this, new PropertyChangedEventArgs("BuildTimeRemaining"));
             }
         }
@@ -666,11 +666,11 @@ namespace SharkGUI {
             Uri resourceUri;
             if (btnChamberLight.IsChecked == true)
             {
-                resourceUri = new Uri("pack://application:,,/Icons/light_on.png");
+                resourceUri = new Uri("pack://application:,,,/Icons/light_on.png");
             }
             else
             {
-                resourceUri = new Uri("pack://application:,,/Icons/light_off.png");
+                resourceUri = new Uri("pack://application:,,,/Icons/light_off.png");
             }
             // A two-state ToggleButton, so IsChecked is true or false here and the cast holds.
             _mainThread.pushLight((bool)btnChamberLight.IsChecked);

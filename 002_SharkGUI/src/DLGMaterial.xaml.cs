@@ -42,32 +42,32 @@ namespace SharkGUI
         /// 0..10, so only the absent branch ever reaches 11.
         /// </summary>
         static string[] _partlevels = {
-                                        "pack://application:,,/Images/BlackBottles/blackbottles0.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles10.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles20.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles30.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles40.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles50.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles60.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles70.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles80.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles90.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottles100.png",
-                                        "pack://application:,,/Images/BlackBottles/blackbottlesx.png"
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles0.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles10.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles20.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles30.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles40.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles50.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles60.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles70.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles80.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles90.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottles100.png",
+                                        "pack://application:,,,/Images/BlackBottles/blackbottlesx.png"
                                        };
         static string[] _supportlevels = {
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles0.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles10.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles20.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles30.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles40.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles50.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles60.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles70.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles80.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles90.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottles100.png",
-                                            "pack://application:,,/Images/WhiteBottles/whitebottlesx.png"
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles0.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles10.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles20.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles30.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles40.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles50.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles60.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles70.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles80.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles90.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottles100.png",
+                                            "pack://application:,,,/Images/WhiteBottles/whitebottlesx.png"
                                          };
 
          private Preferences _preferences;
@@ -129,11 +129,18 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Stops the scroll thread before closing; the loop in ScrollText never exits by itself.
+        /// Stops the scroll thread and removes this dialog's handlers from the shared MainThread
+        /// before closing; the loop in ScrollText never exits by itself.
         /// </summary>
         public void _Close()
         {
             StopScroll();
+            _materialThread.PartMessageRecieved -= new MessageRecievedDelegate(_materialThread_PartMessageRecieved);
+            _materialThread.SupportMessageRecieved -= new MessageRecievedDelegate(_materialThread_SupportMessageRecieved);
+            _materialThread.Cubby1Recieved -= new MaterialInfoRecievedDeledate(cubby1_DataRecieved);
+            _materialThread.Cubby2Recieved -= new MaterialInfoRecievedDeledate(cubby2_DataRecieved);
+            _materialThread.Cubby3Recieved -= new MaterialInfoRecievedDeledate(cubby3_DataRecieved);
+            _materialThread.Cubby4Recieved -= new MaterialInfoRecievedDeledate(cubby4_DataRecieved);
             this.Close();
         }
 
@@ -154,6 +161,7 @@ namespace SharkGUI
                 {
                     _textThread = new Thread(new ThreadStart(ScrollText));
                     _textThread.Priority = ThreadPriority.BelowNormal;
+                    _textThread.IsBackground = true;
                     _textThread.Start();
                 }
             }
@@ -189,28 +197,28 @@ namespace SharkGUI
                 try
                 {
                     // The full message is swapped in from the UI thread while this loop reads it,
-                    // so a Substring past a newly shortened message can throw; the catch below
-                    // swallows that and the loop carries on.
+                    // so the offset is checked against the current message before it is used.
                     if (_PartFullMessage != null && _PartFullMessage.Length > partlength)
                     {
-                        PartMaterialMessage = _PartFullMessage.Substring(partcount, partlength);
-                        partcount++;
-                        // The offset wraps once the text left after it is no longer than the
-                        // window. For a 50-character part message, offsets 0 through 9 are shown,
-                        // then back to 0, so the last window shown covers characters 9 to 48.
-                        if (_PartFullMessage.Length - partcount <= partlength)
+                        // The offset wraps once the window would pass the message's end, or when a
+                        // shorter message has replaced the one it was counted on. For a
+                        // 50-character part message, offsets 0 through 10 are shown, then back to
+                        // 0, so the last window shown covers characters 10 to 49.
+                        if (_PartFullMessage.Length - partcount < partlength)
                         {
                             partcount = 0;
                         }
+                        PartMaterialMessage = _PartFullMessage.Substring(partcount, partlength);
+                        partcount++;
                     }
                     if (_SupportFullMessage != null && _SupportFullMessage.Length > supportlength)
                     {
-                        SupportMaterialMessage = _SupportFullMessage.Substring(supportcount, supportlength);
-                        supportcount++;
-                        if (_SupportFullMessage.Length - supportcount <= supportlength)
+                        if (_SupportFullMessage.Length - supportcount < supportlength)
                         {
                             supportcount = 0;
                         }
+                        SupportMaterialMessage = _SupportFullMessage.Substring(supportcount, supportlength);
+                        supportcount++;
                     }
 
                 }
@@ -728,10 +736,8 @@ namespace SharkGUI
             {
                 if (info.present)
                 {
-                    // The level is offset by 5 before the tens are taken. For example, 47 gives
-                    // 42/10 = 4 and 55 gives 5. Levels below 5 give a negative or zero quotient
-                    // that truncates toward zero or is clamped to 0.
-                    int index = Math.Min(10, Math.Max(0, ((int)info.level - 5) / 10));
+                    // Same level mapping as cubby 1, applied to support cartridge 2.
+                    int index = Math.Min(10, Math.Max(0, (int)info.level / 10));
                     SupportLevel2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_supportlevels[index]));
                     // Percent of _totalWeight, rounded to two decimals. The text gets a " kg"
                     // suffix here, while the absent branch below writes a bare "0".
@@ -781,8 +787,8 @@ namespace SharkGUI
             {
                 if (info.present)
                 {
-                    // Same offset-by-5 level mapping as cubby 2, applied to part cartridge 1.
-                    int index = Math.Min(10, Math.Max(0, ((int)info.level - 5) / 10));
+                    // Same level mapping as cubby 1, applied to part cartridge 1.
+                    int index = Math.Min(10, Math.Max(0, (int)info.level / 10));
                     PartLevel1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_partlevels[index]));
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     PartCubby1Weight = kilogram.ToString() + " kg";
@@ -830,8 +836,8 @@ namespace SharkGUI
             {
                 if (info.present)
                 {
-                    // Same offset-by-5 level mapping, applied to part cartridge 2.
-                    int index = Math.Min(10, Math.Max(0, ((int)info.level - 5) / 10));
+                    // Same level mapping as cubby 1, applied to part cartridge 2.
+                    int index = Math.Min(10, Math.Max(0, (int)info.level / 10));
                     PartLevel2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_partlevels[index]));
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     PartCubby2Weight = kilogram.ToString() + " kg";

@@ -65,36 +65,36 @@ namespace SharkGUI
         /// </summary>
         private static string[] _partlevels = new string[12]
         {
-            "pack://application:,,/Images/BlackBottles/blackbottles0.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles10.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles20.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles30.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles40.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles50.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles60.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles70.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles80.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles90.png",
-            "pack://application:,,/Images/BlackBottles/blackbottles100.png",
-            "pack://application:,,/Images/BlackBottles/blackbottlesx.png"
+            "pack://application:,,,/Images/BlackBottles/blackbottles0.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles10.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles20.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles30.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles40.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles50.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles60.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles70.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles80.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles90.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottles100.png",
+            "pack://application:,,,/Images/BlackBottles/blackbottlesx.png"
         };
         /// <summary>
         /// Uses the same 12-entry layout as the part images; the support bays use white bottles.
         /// </summary>
         private static string[] _supportlevels = new string[12]
         {
-            "pack://application:,,/Images/WhiteBottles/whitebottles0.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles10.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles20.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles30.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles40.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles50.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles60.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles70.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles80.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles90.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottles100.png",
-            "pack://application:,,/Images/WhiteBottles/whitebottlesx.png"
+            "pack://application:,,,/Images/WhiteBottles/whitebottles0.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles10.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles20.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles30.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles40.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles50.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles60.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles70.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles80.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles90.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottles100.png",
+            "pack://application:,,,/Images/WhiteBottles/whitebottlesx.png"
         };
         private Preferences _preferences;
         private MainThread _materialThread;

@@ -144,6 +144,12 @@ namespace SharkGUI
                 }
             
              }
+            // Printers left out above shift the end of the list, so the last listed item gets the
+            // bottom template, or the single-item one when it is alone.
+            if (_LstBxItem.Count > 0)
+            {
+                _LstBxItem.Last().Template = (ControlTemplate)this.FindResource(_LstBxItem.Count > 1 ? "BottomSelectListBoxItemTemplate" : "ListBoxItemTemplate");
+            }
         }
 
         private SelectListBoxItem CreateListBoxItem(string txt, string Ver, string ip, LISTLOCATION loc)

@@ -118,10 +118,10 @@ namespace SharkGUI
             // hours as fractional hours, lamp time as whole seconds, then the part and support
             // amounts as text.
             string[] statsStrings = eventArgs.Text.Split(' ');
-            if (statsStrings.Count() > 1)
+            if (statsStrings.Count() > 4)
             {
-                MachineHrs = convertTimespanToString(new TimeSpan(0, 0, (int)(Convert.ToDouble(statsStrings[0]) * 3600)));
-                BuildHrs = convertTimespanToString(new TimeSpan(0, 0, (int)(Convert.ToDouble(statsStrings[1]) * 3600)));
+                MachineHrs = convertTimespanToString(new TimeSpan(0, 0, (int)(Convert.ToDouble(statsStrings[0], System.Globalization.CultureInfo.InvariantCulture) * 3600)));
+                BuildHrs = convertTimespanToString(new TimeSpan(0, 0, (int)(Convert.ToDouble(statsStrings[1], System.Globalization.CultureInfo.InvariantCulture) * 3600)));
                 // The lamp value is already in seconds, so it is not scaled.
                 LampCureHrs = convertTimespanToString(new TimeSpan(0, 0, Convert.ToInt32(statsStrings[2])));
                 PartCart = statsStrings[3];

@@ -243,13 +243,18 @@ namespace SharkGUI
         return;
       }
       JalnoRiaEnums.MODELER_STATUS args = (JalnoRiaEnums.MODELER_STATUS)eventArgs.Value;
-      // Status reports only ever enable the position items, and only in idle or quiet state; no
-      // status shown here disables them again.
+      // The position items are enabled only in idle or quiet state; every other status disables
+      // them again.
       if (args == JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE ||
           args == JalnoRiaEnums.MODELER_STATUS.MODELER_STANDBY)
       {
         this.lstboxMaintPos.IsEnabled = true;
         this.lstboxHMSMaintPos.IsEnabled = true;
+      }
+      else
+      {
+        this.lstboxMaintPos.IsEnabled = false;
+        this.lstboxHMSMaintPos.IsEnabled = false;
       }
     }
 

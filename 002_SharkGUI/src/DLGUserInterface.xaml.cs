@@ -71,7 +71,7 @@ namespace SharkGUI
             set
             {
                 m_FontSize = value;
-                PropertyChanged(this, new PropertyChangedEventArgs("FontSize"));
+                PropertyChanged(this, new PropertyChangedEventArgs("_FontSize"));
             }
         }
 
@@ -197,6 +197,7 @@ namespace SharkGUI
                 calMapping.StartInfo.FileName = "C:/Program Files/eGalaxTouch/MonitorMapping.exe";
                 calMapping.Start();
                 calMapping.WaitForExit();
+                calMapping.Dispose();
             }
             catch (Exception exp)
             {
@@ -208,6 +209,7 @@ namespace SharkGUI
                 calValues.StartInfo.FileName = "C:/Program Files/eGalaxTouch/xAuto4PtsCal.exe";
                 calValues.Start();
                 calValues.WaitForExit();
+                calValues.Dispose();
             }
             catch (Exception exp)
             {

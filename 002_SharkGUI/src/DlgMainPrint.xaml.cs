@@ -126,8 +126,8 @@ namespace SharkGUI
 
 
         /// <summary>
-        /// Returns the Index of the selected pending item, or -1 when none is selected. If several
-        /// are selected, the last one in list order wins.
+        /// Returns the queue position of the selected pending item's job, or -1 when none is
+        /// selected. If several are selected, the last one in list order wins.
         /// </summary>
         private int getSelectedJob()
         {
@@ -137,7 +137,7 @@ namespace SharkGUI
             {
                 if (((JobListBoxItem)item).IsSelected)
                 {
-                    ret = ((JobListBoxItem)item).Index;
+                    ret = m_JobQueue.IndexOf(((JobListBoxItem)item).JobData);
                 }
             }
             return ret;
@@ -188,19 +188,17 @@ namespace SharkGUI
                 {
                     if (jr.JobStatus == PRINT_QUEUE_TYPES.PENDING)
                     {
-                        // The first queued job gets the top template and later ones the middle
-                        // template. The bottom template is chosen by comparing against the whole
-                        // queue count, which also includes the building job, so which job gets it
-                        // depends on how many jobs are building.
+                        // The first queued job gets the top template, the last queued job the
+                        // bottom template and the others the middle template.
                         if (_jobcount == 0)
                             _LstBxPending.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, jr));
-                        else if (_jobcount == m_JobQueue.Count - 1)
+                        else if (_jobcount == m_JobQueue.Count(j => j.JobStatus == PRINT_QUEUE_TYPES.PENDING) - 1)
                             _LstBxPending.Add(CreateJobListBoxItem(LISTLOCATION.LAST, jr));
                         else
                             _LstBxPending.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, jr));
                         
                         // Index is the item's position within the pending list, not its position
-                        // in the job queue; getSelectedJob passes this value on to the queue.
+                        // in the job queue; getSelectedJob looks up the item's job in the queue.
                         _LstBxPending.Last().Index = _LstBxPending.IndexOf(_LstBxPending.Last());
                         _jobcount++; 
                     }
@@ -283,7 +281,7 @@ namespace SharkGUI
             grid.Children.Add(panel);
 
             Image arrow = new Image();
-            Uri ip = new Uri(@"pack://application:,,/Icons/arrow_right.png");
+            Uri ip = new Uri(@"pack://application:,,,/Icons/arrow_right.png");
             arrow.Source = new BitmapImage(ip);
             arrow.Height = 40;
             arrow.Tag = item;

@@ -352,42 +352,42 @@ namespace SharkGUI
                 switch (_currentStatus)
                 {
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_ONLINE:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_ERROR:
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_COMM_ERROR:
-                        _statusIcons.Add("pack://application:,,/Icons/status_red_light_on.png", true);
-                        _statusIcons.Add("pack://application:,,/Icons/status_red_light_off.png", false);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_red_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_red_light_off.png", false);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_ABORTED:
-                        _statusIcons.Add("pack://application:,,/Icons/status_red_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_red_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_STANDBY:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_off.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_off.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_OFFLINE:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_PAUSED:
-                        _statusIcons.Add("pack://application:,,/Icons/status_yellow_light_on.png", true);
-                        _statusIcons.Add("pack://application:,,/Icons/status_yellow_light_off.png", false);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_yellow_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_yellow_light_off.png", false);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_PRE_BUILD:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_REMOVE_PART:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_BUILD:
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_on.png", true);
-                        _statusIcons.Add("pack://application:,,/Icons/status_green_light_off.png", false);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_green_light_off.png", false);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_LOCKED:
-                        _statusIcons.Add("pack://application:,,/Icons/status_blue_light_on.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_blue_light_on.png", true);
                         break;
                     case JalnoRiaEnums.MODELER_STATUS.MODELER_UNKNOWN_STATE:
                     default:
-                        _statusIcons.Add("pack://application:,,/Icons/status_red_light_off.png", true);
+                        _statusIcons.Add("pack://application:,,,/Icons/status_red_light_off.png", true);
                         break;
                 }
 
@@ -654,7 +654,7 @@ namespace SharkGUI
         /// </summary>
         private static ImageSource ButtonIcon(string name, bool selected)
         {
-            return new BitmapImage(new Uri("pack://application:,,/Icons/" + name + (selected ? "_ON.png" : "_OFF.png")));
+            return new BitmapImage(new Uri("pack://application:,,,/Icons/" + name + (selected ? "_ON.png" : "_OFF.png")));
         }
 
         /// <summary>

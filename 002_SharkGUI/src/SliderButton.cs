@@ -22,8 +22,8 @@ namespace SharkGUI {
             get { return m_OnState; }
             set
             {
-                m_OnState = value;
-                if (m_OnState)
+                // Set*State updates m_OnState itself, so a real change still raises the event.
+                if (value)
                 {
                     SetOnState();
                 }
@@ -102,11 +102,11 @@ namespace SharkGUI {
             tbxSlider.Text = "On";
 
             // The event fires only on a real change, so re-setting the same state raises nothing.
-            // A handler must be attached before the state first changes.
             if (!m_OnState)
             {
                 m_OnState = true;
-                ButtonOnStateChanged(this, m_OnState);
+                if (ButtonOnStateChanged != null)
+                    ButtonOnStateChanged(this, m_OnState);
             }
         }
 
@@ -121,7 +121,8 @@ namespace SharkGUI {
             if (m_OnState)
             {
                 m_OnState = false;
-                ButtonOnStateChanged(this, m_OnState);
+                if (ButtonOnStateChanged != null)
+                    ButtonOnStateChanged(this, m_OnState);
             }
 
         }
