@@ -23,7 +23,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends go_online from a new thread and returns at once; the caller never learns whether
+        /// Sends BTN_ONLINE from a new thread and returns at once; the caller never learns whether
         /// the command succeeded.
         /// </summary>
         public void pushOnline()
@@ -57,7 +57,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Same pattern as pushOnline: system_warmup is sent on a new thread and the call returns
+        /// Same pattern as pushOnline: BTN_WARMUP is sent on a new thread and the call returns
         /// before the printer replies.
         /// </summary>
         public void pushWarmup()
@@ -138,7 +138,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends RepeatLastJob; this client picks no job, only the command.
+        /// Sends BTN_REPEAT_JOB; this client picks no job, only the command.
         /// </summary>
         public void pushRepeatLastJob()
         {
@@ -376,7 +376,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends the Cleaning command for this button.
+        /// Sends BTN_TAGTEST_PART_JOB for this button.
         /// </summary>
         public void pushStartPartTagTest()
         {
@@ -400,7 +400,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends StationManagement2 for this button.
+        /// Sends BTN_TAGTEST_SUPPORT_JOB for this button.
         /// </summary>
         public void pushStartSupportTagTest()
         {
@@ -424,7 +424,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends startPurge for this button.
+        /// Sends BTN_NOSE_WIPE for this button.
         /// </summary>
         public void pushStartNoseWipe()
         {
@@ -448,7 +448,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends the System command for this button.
+        /// Sends BTN_SHUTDOWN for this button.
         /// </summary>
         public void pushShutdown()
         {
@@ -472,7 +472,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends reboot; pushRestartService sends rebootService instead.
+        /// Sends BTN_RESTART_WINDOWS; pushRestartService sends BTN_RESTART_SERVICE instead.
         /// </summary>
         public void pushRestart()
         {
@@ -607,7 +607,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends PHmaintenanceDial_eco for this button.
+        /// Sends BTN_PH_MAINT for this button.
         /// </summary>
         public void pushPHMaint()
         {
@@ -652,7 +652,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends stopMachWash to end the maintenance that pushPHMaint starts.
+        /// Sends BTN_PH_MAINT_COMPLETE to end the maintenance that pushPHMaint starts.
         /// </summary>
         public void pushPHMaintDone()
         {
@@ -676,7 +676,7 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends machNozzlePrime for this button.
+        /// Sends BTN_PH_MAINT_PURGE for this button.
         /// </summary>
         public void pushPHPurge()
         {

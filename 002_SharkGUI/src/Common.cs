@@ -1,10 +1,6 @@
 using System;
 using System.IO;
 using System.Diagnostics;
-using System.Windows.Controls;
-using System.Windows;
-using System.Security.Cryptography;
-using System.Security;
 using JalnoRia;
 
 namespace SharkGUI
@@ -110,8 +106,8 @@ namespace SharkGUI
             string fileVer = "";
             // Reads the version from SharkGUI.exe in the executable's folder, even if the running
             // file has another name.
-            string assName = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\SharkGUI.exe";
-            FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(assName);
+            string assemblyPath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\SharkGUI.exe";
+            FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(assemblyPath);
             fileVer = myFileVersionInfo.FileVersion;
 
             return fileVer.Substring(0, fileVer.LastIndexOf('.'));

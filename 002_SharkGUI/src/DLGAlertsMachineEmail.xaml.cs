@@ -284,8 +284,8 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Sends every setting to the settings thread and then triggers it to apply them. The
-        /// secondary DNS value is sent as it was last stored.
+        /// Sends every setting except the e-mail address to the settings thread and then triggers
+        /// it to apply them. The secondary DNS value is sent as it was last stored.
         /// </summary>
         private void UseButton_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

@@ -121,8 +121,9 @@ namespace SharkGUI
         private void DisplayJobQueue()
         {
             #region COMPLETED TARGET AREA 
-            // All three collections are rebuilt from the whole queue on every update. Clearing
-            // them first keeps jobs from being listed twice.
+            // All three collections are cleared on every update; the completed and aborted ones
+            // are refilled from the whole queue and the deleted one stays empty. Clearing them
+            // first keeps jobs from being listed twice.
             _CompletedLstBxItem.Clear();
             _AbortedLstBxItem.Clear();
             _DeletedLstBxItem.Clear();
@@ -347,7 +348,7 @@ namespace SharkGUI
 
             if (DeleteJob)
             {
-                MessageBoxResult Delete = msgbox._ShowDialog((MainWindow)base.Owner, "Delete Record: " + tmpJob.JobName);
+                msgbox._ShowDialog((MainWindow)base.Owner, "Delete Record: " + tmpJob.JobName);
                 return;
             }
             else

@@ -215,8 +215,8 @@ namespace SharkGUI
         private void NextMenu_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
 
-            JobRecord JobRecrd = ((sender as System.Windows.Controls.Image).Tag as JobListBoxItem).JobData;
-            ShowDLGEventArgs ShowArgs = new ShowDLGEventArgs(JobRecrd);
+            JobRecord jobRecord = ((sender as System.Windows.Controls.Image).Tag as JobListBoxItem).JobData;
+            ShowDLGEventArgs ShowArgs = new ShowDLGEventArgs(jobRecord);
 
             _Hide();
             ShowDLGJobInfoEventHandler.Invoke(this, ShowArgs);
@@ -238,11 +238,11 @@ namespace SharkGUI
                 if (_AllowMultiSelect == false)
                 {
 
-                    foreach (JobListBoxItem ItemCrtl in lstbxMenu.Items)
+                    foreach (JobListBoxItem ItemCtrl in lstbxMenu.Items)
                     {
-                        if (ItemCrtl != Item)
-                        { ItemCrtl.IsSelected = false; }
-                        ItemCrtl.StatusIcon.Visibility = Visibility.Hidden;
+                        if (ItemCtrl != Item)
+                        { ItemCtrl.IsSelected = false; }
+                        ItemCtrl.StatusIcon.Visibility = Visibility.Hidden;
 
                     }
                 }
@@ -345,7 +345,7 @@ namespace SharkGUI
 
         /// <summary>
         /// Rebuilds the whole list from the queue, which loses the current selection. Only jobs
-        /// whose status is UPLOADING are listed.
+        /// whose status is PENDING are listed.
         /// </summary>
         private void DisplayJobQueue()
         {
@@ -353,24 +353,24 @@ namespace SharkGUI
 
             _LstBxItem.Clear();
             int i = 0;
-            foreach (JobRecord JobRecrd in m_JobQueue)
+            foreach (JobRecord jobRecord in m_JobQueue)
             {
-                if (JobRecrd.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING)
+                if (jobRecord.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING)
                 {
                     // i counts listed rows, and the LAST check compares it with the number of
                     // listed jobs, so the last listed row gets the bottom template.
                     if (i == 0)
                     {
-                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, JobRecrd));
+                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.FIRST, jobRecord));
                     }
                     else if (i == m_JobQueue.Count(j => j.JobStatus == JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES.PENDING) - 1)
                     {
-                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.LAST, JobRecrd));
+                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.LAST, jobRecord));
 
                     }
                     else
                     {
-                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, JobRecrd));
+                        _LstBxItem.Add(CreateJobListBoxItem(LISTLOCATION.MIDDLE, jobRecord));
                     }
                     // Index is the row's position in this list, not in the queue. The move, copy
                     // and delete handlers look up the row's job in the queue instead.
@@ -468,18 +468,18 @@ namespace SharkGUI
             return Item;
         }
 
-        public void DeleteJob(JobRecord JobRecrd)
+        public void DeleteJob(JobRecord jobRecord)
         {
 
-            m_JobQueue.DeleteJob(JobRecrd);
+            m_JobQueue.DeleteJob(jobRecord);
             DisplayJobQueue();
 
         }
 
-        public void CopyJob(JobRecord JobRecrd)
+        public void CopyJob(JobRecord jobRecord)
         {
 
-            m_JobQueue.CopyJob(JobRecrd);
+            m_JobQueue.CopyJob(jobRecord);
             DisplayJobQueue();
 
         }

@@ -25,7 +25,7 @@ namespace SharkGUI
             this.Owner = Win;
             int i = 0;
             // Stays SINGLE only when there is one item; SINGLE gets no template in
-            // CreateJobListBoxItem, so that row keeps the default ListBoxItem look.
+            // CreateComboListBoxItem, so that row keeps the default ListBoxItem look.
             LISTLOCATION loc = LISTLOCATION.SINGLE;
 
             foreach ( string msg in Msg )
@@ -46,7 +46,7 @@ namespace SharkGUI
                     }
                 }
                
-                ComboListBoxItem lbxItm1 = CreateJobListBoxItem(msg, loc);
+                ComboListBoxItem lbxItm1 = CreateComboListBoxItem(msg, loc);
                 // In this overload Index is the row's position, since Items.Add returns the index
                 // of the new row; with an empty list the dialog opens with no rows and returns -1.
                 lbxItm1.Index = lstbxMenu.Items.Add( lbxItm1 );
@@ -82,7 +82,7 @@ namespace SharkGUI
                     }
                 }
 
-                ComboListBoxItem lbxItm1 = CreateJobListBoxItem( msg.Value, loc );
+                ComboListBoxItem lbxItm1 = CreateComboListBoxItem( msg.Value, loc );
                 lstbxMenu.Items.Add( lbxItm1 );
                 // In this overload Index is the caller's key, not the row's position, so keys may
                 // be any ints; a key of -1 looks the same as no pick to the caller.
@@ -93,7 +93,7 @@ namespace SharkGUI
             return m_Result;
         }
 
-        private ComboListBoxItem CreateJobListBoxItem(string txt, LISTLOCATION loc)
+        private ComboListBoxItem CreateComboListBoxItem(string txt, LISTLOCATION loc)
         {
             var ret = new ComboListBoxItem();
             switch (loc)
@@ -174,7 +174,7 @@ namespace SharkGUI
 
         public string LabelName
         {
-            // Throws if lblLabelName was never set; CreateJobListBoxItem always sets it.
+            // Throws if lblLabelName was never set; CreateComboListBoxItem always sets it.
             get { return (string)m_lblLabelName.Content; }
             set { m_lblLabelName.Content = value; }
         }

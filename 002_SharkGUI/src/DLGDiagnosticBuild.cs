@@ -92,7 +92,6 @@ namespace SharkGUI {
             // its current mode.
             if (_AvailableModes.Count == 0)
                 return;
-            int first = (int)_AvailableModes.First().Key;
             if (_AvailableModes.Count > 1)
             {
                 foreach (var cb in _AvailableModes)
@@ -124,10 +123,7 @@ namespace SharkGUI {
                 choices.Add(cb);
             }
 
-            int choice;
-
-            choice = MaterialType._ShowDialog((MainWindow)Owner, choices);
-            return choice;
+            return MaterialType._ShowDialog((MainWindow)Owner, choices);
         }
         private int selectMaterialLocation()
         {
@@ -141,10 +137,7 @@ namespace SharkGUI {
                 choices.Add(cb);
             }
 
-            int choice;
-
-            choice = MaterialLocation._ShowDialog((MainWindow)Owner, choices);
-            return choice;
+            return MaterialLocation._ShowDialog((MainWindow)Owner, choices);
         }
         public string MachineMode
         {

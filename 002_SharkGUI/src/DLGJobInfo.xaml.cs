@@ -253,7 +253,7 @@ namespace SharkGUI
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
             DLGMessageBox MessageBox = new DLGMessageBox();
-            // Shown modally; the meaning of 13 is defined by DLGMessageBox.
+            // Shown modally; 13 is the message font size.
             MessageBoxResult result = MessageBox._ShowDialog((MainWindow)Owner, "Delete job:\r\"" + m_CurrentJobRecord.JobName + "\"", 13);
 
             if (result == MessageBoxResult.Yes)

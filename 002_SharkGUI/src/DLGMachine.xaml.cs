@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.ComponentModel;
 
 namespace SharkGUI
@@ -101,9 +100,9 @@ namespace SharkGUI
         #region Private Methods
         private void lbxItmSettings_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Close this window
+            // Hide this window
             this.Hide();
-            // Raise event and pass back the button that was clicked
+            // Raise event so the main settings dialog is shown
             ShowDLGMainSettingsEvent(this, null);
         }
         private void lbxItmMode_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -139,7 +138,7 @@ namespace SharkGUI
         private void lbxItmMaterialMode_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Show MaterialMode options
-            DLGComboBox machineModeOptions = new DLGComboBox();
+            DLGComboBox materialModeOptions = new DLGComboBox();
 
             // Populate options list (with MaterialMode options)
             List<string> options = new List<string>();
@@ -147,7 +146,7 @@ namespace SharkGUI
                 options.Add(item.ToString());
 
             // Show dialog
-            this.m_MaterialMode = (MATERIALMODE)machineModeOptions._ShowDialog((MainWindow)this.Owner, options);
+            this.m_MaterialMode = (MATERIALMODE)materialModeOptions._ShowDialog((MainWindow)this.Owner, options);
 
             // Respond to DLGComboBox event
             PropertyChanged(this, new PropertyChangedEventArgs("MaterialMode"));

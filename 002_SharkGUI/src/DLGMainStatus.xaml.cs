@@ -69,10 +69,10 @@ namespace SharkGUI {
             if (_jobThread == null)
             {
                 _jobThread = JobThread.Instance;
-                _jobThread.BuildNameRecieved += new MessageRecievedDelegate(_mainThread_BuildNameRecieved);
-                _jobThread.BuildTimeEstimateRecieved += new IntegerRecievedDelegate(_mainThread_BuildTimeEstimateRecieved);
-                _jobThread.BuildModeRecieved += new MessageRecievedDelegate(_mainThread_BuildModeRecieved);
-                _jobThread.BuildSubmitterRecieved += new MessageRecievedDelegate(_mainThread_BuildSubmitterRecieved);
+                _jobThread.BuildNameRecieved += new MessageRecievedDelegate(_jobThread_BuildNameRecieved);
+                _jobThread.BuildTimeEstimateRecieved += new IntegerRecievedDelegate(_jobThread_BuildTimeEstimateRecieved);
+                _jobThread.BuildModeRecieved += new MessageRecievedDelegate(_jobThread_BuildModeRecieved);
+                _jobThread.BuildSubmitterRecieved += new MessageRecievedDelegate(_jobThread_BuildSubmitterRecieved);
                 _jobThread.Start();
             }
  
@@ -83,7 +83,7 @@ namespace SharkGUI {
 
             _common = Common.Instance;
             _preferences = Preferences.Instance;
-            // This goes through the setter so the buttons and Common start in the INVALID layout.
+            // This goes through the setter so the buttons and Common start in the unknown-state layout.
             Status = MODELER_STATUS.MODELER_UNKNOWN_STATE;
             UpdateButtons();
         }
@@ -137,8 +137,7 @@ namespace SharkGUI {
                 this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_mainThread_MessageRecieved), new object[]{sender,eventArgs});
                 return;
             }
-            string txt = eventArgs.Text;
-            this.Message = txt;
+            this.Message = eventArgs.Text;
         }
 
         void _mainThread_MaterialAlertMsgRecieved(object sender, StringEventArgs eventArgs)
@@ -155,7 +154,7 @@ namespace SharkGUI {
             {
                 _AlertMessageMaterial = txt;
                 _CurrentMsgBx = new DLGMessageBox(MessageBoxButton.OK);
-                MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
                 _CurrentMsgBx = null;
             }
             else if (txt != _AlertMessageMaterial && _CurrentMsgBx != null)
@@ -209,7 +208,7 @@ namespace SharkGUI {
             {
                 _AlertMessage = txt;
                 _CurrentMsgBx = new DLGMessageBox(MessageBoxButton.OK);
-                MessageBoxResult msgResult = _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
+                _CurrentMsgBx._ShowDialog((MainWindow)this.Owner, txt);
                 _CurrentMsgBx = null;
                 _buttonPush.pushYes();
                 _AlertMessage = "";
@@ -251,7 +250,7 @@ namespace SharkGUI {
                 this.Dispatcher.BeginInvoke(new IntegerRecievedDelegate(_mainThread_modelerStatusRecieved), new object[] { sender, eventArgs });
                 return;
             }
-            // The first real status after INVALID resumes the settings and job threads, so job
+            // The first real status after UNKNOWN_STATE resumes the settings and job threads, so job
             // data is only fetched once the machine has answered. Later changes between valid
             // states don't resume them again.
             if (this.Status == MODELER_STATUS.MODELER_UNKNOWN_STATE && this.Status != (MODELER_STATUS)eventArgs.Value)
@@ -327,22 +326,22 @@ namespace SharkGUI {
             ((Image)btnChamberLight.Content).Source = new System.Windows.Media.Imaging.BitmapImage(resourceUri);
         }
 
-        void _mainThread_BuildNameRecieved(object sender, StringEventArgs eventArgs)
+        void _jobThread_BuildNameRecieved(object sender, StringEventArgs eventArgs)
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_mainThread_BuildNameRecieved), new object[] { sender, eventArgs });
+                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_jobThread_BuildNameRecieved), new object[] { sender, eventArgs });
                 return;
             }
 
             BuildName = eventArgs.Text;
         }
 
-        void _mainThread_BuildTimeEstimateRecieved(object sender, IntEventArgs eventArgs)
+        void _jobThread_BuildTimeEstimateRecieved(object sender, IntEventArgs eventArgs)
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke(new IntegerRecievedDelegate(_mainThread_BuildTimeEstimateRecieved), new object[] { sender, eventArgs });
+                this.Dispatcher.BeginInvoke(new IntegerRecievedDelegate(_jobThread_BuildTimeEstimateRecieved), new object[] { sender, eventArgs });
                 return;
             }
 
@@ -363,21 +362,21 @@ namespace SharkGUI {
             BuildTimeEstimate = convertTimespanToString(tempbuildest);
         }
 
-        void _mainThread_BuildModeRecieved(object sender, StringEventArgs eventArgs)
+        void _jobThread_BuildModeRecieved(object sender, StringEventArgs eventArgs)
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_mainThread_BuildModeRecieved), new object[] { sender, eventArgs });
+                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_jobThread_BuildModeRecieved), new object[] { sender, eventArgs });
                 return;
             }
             BuildMode = eventArgs.Text;
         }
 
-        void _mainThread_BuildSubmitterRecieved(object sender, StringEventArgs eventArgs)
+        void _jobThread_BuildSubmitterRecieved(object sender, StringEventArgs eventArgs)
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_mainThread_BuildSubmitterRecieved), new object[] { sender, eventArgs });
+                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(_jobThread_BuildSubmitterRecieved), new object[] { sender, eventArgs });
                 return;
             }
             this.ClientHostName = eventArgs.Text;
@@ -443,13 +442,13 @@ namespace SharkGUI {
                 BuildTimeEnd = "";
                 return;
             }
-            TimeSpan Elasped = new TimeSpan(0, 0, eventArgs.Value);
-            BuildTimeRemaining = convertTimespanToString(Elasped);
+            TimeSpan remaining = new TimeSpan(0, 0, eventArgs.Value);
+            BuildTimeRemaining = convertTimespanToString(remaining);
 
             DateTime Now = System.DateTime.Now;
             // The end time is now plus the remaining time, so it moves whenever the machine's
             // estimate changes.
-            BuildTimeEnd = Now.Add(Elasped).ToString(_preferences.DateTimeFormatChar);
+            BuildTimeEnd = Now.Add(remaining).ToString(_preferences.DateTimeFormatChar);
         }
         
         //INotifyProperty Interface is used to signal value changes to UI

@@ -95,10 +95,10 @@ namespace SharkGUI
                 _materialThread.PartMessageRecieved += new MessageRecievedDelegate(_materialThread_PartMessageRecieved);
                 _materialThread.SupportMessageRecieved += new MessageRecievedDelegate(_materialThread_SupportMessageRecieved);
 
-                _materialThread.Cubby1Recieved += new MaterialInfoRecievedDeledate(cubby1_DataRecieved);
-                _materialThread.Cubby2Recieved += new MaterialInfoRecievedDeledate(cubby2_DataRecieved);
-                _materialThread.Cubby3Recieved += new MaterialInfoRecievedDeledate(cubby3_DataRecieved);
-                _materialThread.Cubby4Recieved += new MaterialInfoRecievedDeledate(cubby4_DataRecieved);
+                _materialThread.Cubby1Recieved += new MaterialInfoRecievedDelegate(cubby1_DataRecieved);
+                _materialThread.Cubby2Recieved += new MaterialInfoRecievedDelegate(cubby2_DataRecieved);
+                _materialThread.Cubby3Recieved += new MaterialInfoRecievedDelegate(cubby3_DataRecieved);
+                _materialThread.Cubby4Recieved += new MaterialInfoRecievedDelegate(cubby4_DataRecieved);
 
                 _materialThread.Start();
             }
@@ -137,10 +137,10 @@ namespace SharkGUI
             StopScroll();
             _materialThread.PartMessageRecieved -= new MessageRecievedDelegate(_materialThread_PartMessageRecieved);
             _materialThread.SupportMessageRecieved -= new MessageRecievedDelegate(_materialThread_SupportMessageRecieved);
-            _materialThread.Cubby1Recieved -= new MaterialInfoRecievedDeledate(cubby1_DataRecieved);
-            _materialThread.Cubby2Recieved -= new MaterialInfoRecievedDeledate(cubby2_DataRecieved);
-            _materialThread.Cubby3Recieved -= new MaterialInfoRecievedDeledate(cubby3_DataRecieved);
-            _materialThread.Cubby4Recieved -= new MaterialInfoRecievedDeledate(cubby4_DataRecieved);
+            _materialThread.Cubby1Recieved -= new MaterialInfoRecievedDelegate(cubby1_DataRecieved);
+            _materialThread.Cubby2Recieved -= new MaterialInfoRecievedDelegate(cubby2_DataRecieved);
+            _materialThread.Cubby3Recieved -= new MaterialInfoRecievedDelegate(cubby3_DataRecieved);
+            _materialThread.Cubby4Recieved -= new MaterialInfoRecievedDelegate(cubby4_DataRecieved);
             this.Close();
         }
 
@@ -585,13 +585,13 @@ namespace SharkGUI
 
         /// <summary>
         /// Takes seconds since 1970-01-01 UTC and formats them as a short date in the current
-        /// culture. For example, 86400 gives the date for 1970-01-02. Callers cast to int, so the
-        /// input must fit in Int32.
+        /// culture. For example, 86400 gives the date for 1970-01-02. Callers pass the int batch
+        /// and expiration fields.
         /// </summary>
-        private string EpochToDateTime(int ticks)
+        private string EpochToDateTime(int seconds)
         {
             DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime convertedTime = epoch.AddSeconds(ticks);
+            DateTime convertedTime = epoch.AddSeconds(seconds);
             return convertedTime.ToString("d");
         }
 
@@ -673,7 +673,7 @@ namespace SharkGUI
             if (!Dispatcher.CheckAccess())
             {
                 Dispatcher.BeginInvoke(
-                    new MaterialInfoRecievedDeledate(this.cubby1_DataRecieved),
+                    new MaterialInfoRecievedDelegate(this.cubby1_DataRecieved),
                     new object[] { sender, info }
                     );
             }
@@ -687,8 +687,8 @@ namespace SharkGUI
                     SupportLevel1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_supportlevels[index]));
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     SupportCubby1Weight = kilogram.ToString() + " kg";
-                    SupportCubby1Batch = EpochToDateTime((int)info.batch);
-                    SupportCubby1Expiration = EpochToDateTime((int)info.expiration);
+                    SupportCubby1Batch = EpochToDateTime(info.batch);
+                    SupportCubby1Expiration = EpochToDateTime(info.expiration);
                 }
                 else
                 {
@@ -728,7 +728,7 @@ namespace SharkGUI
             if (!Dispatcher.CheckAccess())
             {
                 Dispatcher.BeginInvoke(
-                    new MaterialInfoRecievedDeledate(this.cubby2_DataRecieved),
+                    new MaterialInfoRecievedDelegate(this.cubby2_DataRecieved),
                     new object[] { sender, info }
                     );
             }
@@ -743,8 +743,8 @@ namespace SharkGUI
                     // suffix here, while the absent branch below writes a bare "0".
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     SupportCubby2Weight = kilogram.ToString() + " kg";
-                    SupportCubby2Batch = EpochToDateTime((int)info.batch);
-                    SupportCubby2Expiration = EpochToDateTime((int)info.expiration);
+                    SupportCubby2Batch = EpochToDateTime(info.batch);
+                    SupportCubby2Expiration = EpochToDateTime(info.expiration);
                 }
                 else
                 {
@@ -779,7 +779,7 @@ namespace SharkGUI
             if (!Dispatcher.CheckAccess())
             {
                 Dispatcher.BeginInvoke(
-                    new MaterialInfoRecievedDeledate(this.cubby3_DataRecieved),
+                    new MaterialInfoRecievedDelegate(this.cubby3_DataRecieved),
                     new object[] { sender, info }
                     );
             }
@@ -792,8 +792,8 @@ namespace SharkGUI
                     PartLevel1.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_partlevels[index]));
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     PartCubby1Weight = kilogram.ToString() + " kg";
-                    PartCubby1Batch = EpochToDateTime((int)info.batch);
-                    PartCubby1Expiration = EpochToDateTime((int)info.expiration);
+                    PartCubby1Batch = EpochToDateTime(info.batch);
+                    PartCubby1Expiration = EpochToDateTime(info.expiration);
                 }
                 else
                 {
@@ -828,7 +828,7 @@ namespace SharkGUI
             if (!Dispatcher.CheckAccess())
             {
                 Dispatcher.BeginInvoke(
-                    new MaterialInfoRecievedDeledate(this.cubby4_DataRecieved),
+                    new MaterialInfoRecievedDelegate(this.cubby4_DataRecieved),
                     new object[] { sender, info }
                     );
             }
@@ -841,8 +841,8 @@ namespace SharkGUI
                     PartLevel2.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(_partlevels[index]));
                     double kilogram = Math.Round((_totalWeight * (info.level / 100)), 2);
                     PartCubby2Weight = kilogram.ToString() + " kg";
-                    PartCubby2Batch = EpochToDateTime((int)info.batch);
-                    PartCubby2Expiration = EpochToDateTime((int)info.expiration);
+                    PartCubby2Batch = EpochToDateTime(info.batch);
+                    PartCubby2Expiration = EpochToDateTime(info.expiration);
                 }
                 else
                 {

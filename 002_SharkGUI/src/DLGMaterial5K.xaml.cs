@@ -116,7 +116,7 @@ namespace SharkGUI
                 this._PartMessage = value;
                 // Every setter raises PropertyChanged directly, so at least one handler must be
                 // attached; the window's own bindings attach one after InitializeComponent.
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartMaterialMessage"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartMaterialMessage"));
             }
         }
 
@@ -129,7 +129,7 @@ namespace SharkGUI
             set
             {
                 this._SupportMessage = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportMaterialMessage"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportMaterialMessage"));
             }
         }
 
@@ -142,7 +142,7 @@ namespace SharkGUI
             set
             {
                 this._PartUpperText = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartUpperLabel"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartUpperLabel"));
             }
         }
 
@@ -155,7 +155,7 @@ namespace SharkGUI
             set
             {
                 this._SupportUpperText = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportUpperLabel"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportUpperLabel"));
             }
         }
 
@@ -168,7 +168,7 @@ namespace SharkGUI
             set
             {
                 this._PartLowerText = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartLowerLabel"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartLowerLabel"));
             }
         }
 
@@ -181,7 +181,7 @@ namespace SharkGUI
             set
             {
                 this._SupportLowerText = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportLowerLabel"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportLowerLabel"));
             }
         }
 
@@ -194,7 +194,7 @@ namespace SharkGUI
             set
             {
                 this._SupportStatus[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Status"));
             }
         }
 
@@ -207,7 +207,7 @@ namespace SharkGUI
             set
             {
                 this._SupportStatus[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Status"));
             }
         }
 
@@ -220,7 +220,7 @@ namespace SharkGUI
             set
             {
                 this._SupportStatus[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Status"));
             }
         }
 
@@ -233,7 +233,7 @@ namespace SharkGUI
             set
             {
                 this._SupportStatus[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Status"));
             }
         }
 
@@ -246,7 +246,7 @@ namespace SharkGUI
             set
             {
                 this._PartStatus[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Status"));
             }
         }
 
@@ -259,7 +259,7 @@ namespace SharkGUI
             set
             {
                 this._PartStatus[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Status"));
             }
         }
 
@@ -272,7 +272,7 @@ namespace SharkGUI
             set
             {
                 this._PartStatus[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Status"));
             }
         }
 
@@ -285,7 +285,7 @@ namespace SharkGUI
             set
             {
                 this._PartStatus[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Status"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Status"));
             }
         }
 
@@ -301,7 +301,7 @@ namespace SharkGUI
                 // Also refreshes the shared support labels. The same holds for the other three
                 // support type setters.
                 this.setSupportLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Type"));
             }
         }
 
@@ -315,7 +315,7 @@ namespace SharkGUI
             {
                 this._SupportType[1] = value;
                 this.setSupportLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Type"));
             }
         }
 
@@ -329,7 +329,7 @@ namespace SharkGUI
             {
                 this._SupportType[2] = value;
                 this.setSupportLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Type"));
             }
         }
 
@@ -343,7 +343,7 @@ namespace SharkGUI
             {
                 this._SupportType[3] = value;
                 this.setSupportLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Type"));
             }
         }
 
@@ -358,7 +358,7 @@ namespace SharkGUI
                 this._PartType[0] = value;
                 // Part bays 1 and 2 drive the upper part label.
                 this.setPartUpperLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Type"));
             }
         }
 
@@ -372,7 +372,7 @@ namespace SharkGUI
             {
                 this._PartType[1] = value;
                 this.setPartUpperLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Type"));
             }
         }
 
@@ -387,7 +387,7 @@ namespace SharkGUI
                 this._PartType[2] = value;
                 // Part bays 3 and 4 drive the lower part label.
                 this.setPartLowerLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Type"));
             }
         }
 
@@ -401,7 +401,7 @@ namespace SharkGUI
             {
                 this._PartType[3] = value;
                 this.setPartLowerLabel(value);
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Type"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Type"));
             }
         }
 
@@ -414,7 +414,7 @@ namespace SharkGUI
             set
             {
                 this._SupportWeight[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Weight"));
             }
         }
 
@@ -427,7 +427,7 @@ namespace SharkGUI
             set
             {
                 this._SupportWeight[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Weight"));
             }
         }
 
@@ -440,7 +440,7 @@ namespace SharkGUI
             set
             {
                 this._SupportWeight[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Weight"));
             }
         }
 
@@ -453,7 +453,7 @@ namespace SharkGUI
             set
             {
                 this._SupportWeight[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Weight"));
             }
         }
 
@@ -466,7 +466,7 @@ namespace SharkGUI
             set
             {
                 this._PartWeight[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Weight"));
             }
         }
 
@@ -479,7 +479,7 @@ namespace SharkGUI
             set
             {
                 this._PartWeight[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Weight"));
             }
         }
 
@@ -492,7 +492,7 @@ namespace SharkGUI
             set
             {
                 this._PartWeight[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Weight"));
             }
         }
 
@@ -505,7 +505,7 @@ namespace SharkGUI
             set
             {
                 this._PartWeight[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Weight"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Weight"));
             }
         }
 
@@ -518,7 +518,7 @@ namespace SharkGUI
             set
             {
                 this._SupportColor[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Color"));
             }
         }
 
@@ -531,7 +531,7 @@ namespace SharkGUI
             set
             {
                 this._SupportColor[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Color"));
             }
         }
 
@@ -544,7 +544,7 @@ namespace SharkGUI
             set
             {
                 this._SupportColor[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Color"));
             }
         }
 
@@ -557,7 +557,7 @@ namespace SharkGUI
             set
             {
                 this._SupportColor[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Color"));
             }
         }
 
@@ -570,7 +570,7 @@ namespace SharkGUI
             set
             {
                 this._PartColor[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Color"));
             }
         }
 
@@ -583,7 +583,7 @@ namespace SharkGUI
             set
             {
                 this._PartColor[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Color"));
             }
         }
 
@@ -596,7 +596,7 @@ namespace SharkGUI
             set
             {
                 this._PartColor[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Color"));
             }
         }
 
@@ -609,7 +609,7 @@ namespace SharkGUI
             set
             {
                 this._PartColor[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Color"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Color"));
             }
         }
 
@@ -622,7 +622,7 @@ namespace SharkGUI
             set
             {
                 this._SupportBatch[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Batch"));
             }
         }
 
@@ -635,7 +635,7 @@ namespace SharkGUI
             set
             {
                 this._SupportBatch[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Batch"));
             }
         }
 
@@ -648,7 +648,7 @@ namespace SharkGUI
             set
             {
                 this._SupportBatch[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Batch"));
             }
         }
 
@@ -661,7 +661,7 @@ namespace SharkGUI
             set
             {
                 this._SupportBatch[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Batch"));
             }
         }
 
@@ -674,7 +674,7 @@ namespace SharkGUI
             set
             {
                 this._PartBatch[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Batch"));
             }
         }
 
@@ -687,7 +687,7 @@ namespace SharkGUI
             set
             {
                 this._PartBatch[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Batch"));
             }
         }
 
@@ -700,7 +700,7 @@ namespace SharkGUI
             set
             {
                 this._PartBatch[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Batch"));
             }
         }
 
@@ -713,7 +713,7 @@ namespace SharkGUI
             set
             {
                 this._PartBatch[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Batch"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Batch"));
             }
         }
 
@@ -726,7 +726,7 @@ namespace SharkGUI
             set
             {
                 this._SupportExpiration[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby1Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby1Expiration"));
             }
         }
 
@@ -739,7 +739,7 @@ namespace SharkGUI
             set
             {
                 this._SupportExpiration[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby2Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby2Expiration"));
             }
         }
 
@@ -752,7 +752,7 @@ namespace SharkGUI
             set
             {
                 this._SupportExpiration[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby3Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby3Expiration"));
             }
         }
 
@@ -765,7 +765,7 @@ namespace SharkGUI
             set
             {
                 this._SupportExpiration[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("SupportCubby4Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("SupportCubby4Expiration"));
             }
         }
 
@@ -778,7 +778,7 @@ namespace SharkGUI
             set
             {
                 this._PartExpiration[0] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby1Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby1Expiration"));
             }
         }
 
@@ -791,7 +791,7 @@ namespace SharkGUI
             set
             {
                 this._PartExpiration[1] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby2Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby2Expiration"));
             }
         }
 
@@ -804,7 +804,7 @@ namespace SharkGUI
             set
             {
                 this._PartExpiration[2] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby3Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby3Expiration"));
             }
         }
 
@@ -817,7 +817,7 @@ namespace SharkGUI
             set
             {
                 this._PartExpiration[3] = value;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("PartCubby4Expiration"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("PartCubby4Expiration"));
             }
         }
 
@@ -833,14 +833,14 @@ namespace SharkGUI
                 this._materialThread = MainThread.Instance;
                 this._materialThread.PartMessageRecieved += new MessageRecievedDelegate(this._materialThread_PartMessageRecieved);
                 this._materialThread.SupportMessageRecieved += new MessageRecievedDelegate(this._materialThread_SupportMessageRecieved);
-                this._materialThread.Cubby1Recieved += new MaterialInfoRecievedDeledate(this.cubby1_DataRecieved);
-                this._materialThread.Cubby2Recieved += new MaterialInfoRecievedDeledate(this.cubby2_DataRecieved);
-                this._materialThread.Cubby3Recieved += new MaterialInfoRecievedDeledate(this.cubby3_DataRecieved);
-                this._materialThread.Cubby4Recieved += new MaterialInfoRecievedDeledate(this.cubby4_DataRecieved);
-                this._materialThread.Cubby5Recieved += new MaterialInfoRecievedDeledate(this.cubby5_DataRecieved);
-                this._materialThread.Cubby6Recieved += new MaterialInfoRecievedDeledate(this.cubby6_DataRecieved);
-                this._materialThread.Cubby7Recieved += new MaterialInfoRecievedDeledate(this.cubby7_DataRecieved);
-                this._materialThread.Cubby8Recieved += new MaterialInfoRecievedDeledate(this.cubby8_DataRecieved);
+                this._materialThread.Cubby1Recieved += new MaterialInfoRecievedDelegate(this.cubby1_DataRecieved);
+                this._materialThread.Cubby2Recieved += new MaterialInfoRecievedDelegate(this.cubby2_DataRecieved);
+                this._materialThread.Cubby3Recieved += new MaterialInfoRecievedDelegate(this.cubby3_DataRecieved);
+                this._materialThread.Cubby4Recieved += new MaterialInfoRecievedDelegate(this.cubby4_DataRecieved);
+                this._materialThread.Cubby5Recieved += new MaterialInfoRecievedDelegate(this.cubby5_DataRecieved);
+                this._materialThread.Cubby6Recieved += new MaterialInfoRecievedDelegate(this.cubby6_DataRecieved);
+                this._materialThread.Cubby7Recieved += new MaterialInfoRecievedDelegate(this.cubby7_DataRecieved);
+                this._materialThread.Cubby8Recieved += new MaterialInfoRecievedDelegate(this.cubby8_DataRecieved);
                 this._materialThread.Start();
             }
             // These defaults show until the first messages and cartridge types arrive. Setting
@@ -861,7 +861,7 @@ namespace SharkGUI
         public void _Show(MainWindow Win)
         {
             // we are setting ourselves up our current position, width and height!
-            Owner = (Window)Win;
+            Owner = Win;
             Left = Win.Left;
             this.Width = Win.ActualWidth;
             // Starting below row 0 keeps the main window's top row visible above this screen.
@@ -911,10 +911,10 @@ namespace SharkGUI
         /// culture. For example, 86400 gives 1970-01-02. The date is not converted to local time,
         /// and the int argument limits dates to early 2038.
         /// </summary>
-        private string EpochToDateTime(int ticks)
+        private string EpochToDateTime(int seconds)
         {
             DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            return dtDateTime.AddSeconds((double)ticks).ToString("d");
+            return dtDateTime.AddSeconds(seconds).ToString("d");
         }
 
         /// <summary>
@@ -924,7 +924,7 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)(object)new MessageRecievedDelegate(this._materialThread_PartMessageRecieved), new object[2] { sender, (object)eventArgs });
+                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(this._materialThread_PartMessageRecieved), new object[2] { sender, eventArgs });
             }
             else
                 this.PartMaterialMessage = eventArgs.Text;
@@ -937,7 +937,7 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)(object)new MessageRecievedDelegate(this._materialThread_SupportMessageRecieved), new object[2] { sender, (object)eventArgs });
+                this.Dispatcher.BeginInvoke(new MessageRecievedDelegate(this._materialThread_SupportMessageRecieved), new object[2] { sender, eventArgs });
             }
             else
                 this.SupportMaterialMessage = eventArgs.Text;
@@ -955,15 +955,15 @@ namespace SharkGUI
                 // UI thread with the same arguments, because image sources and bound properties
                 // may only be touched there. BeginInvoke returns at once, so the update happens
                 // later, in dispatch order.
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby1_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby1_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
-                // Only a present, non-failed cartridge gets real weight, batch, expiry and colour.
+                // Only a present, non-INVALID cartridge gets real weight, batch, expiry and colour.
                 // Every other case shows "--" in those fields.
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
@@ -971,26 +971,26 @@ namespace SharkGUI
                     // example, level 47 gives 4, level 100 gives 10, anything above 109 still
                     // gives 10, and a negative level gives 0. Index 11, the empty-bay image, is
                     // never reached by this formula.
-                    this.SupportLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    this.SupportLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     // The weight is computed for an S500 cartridge first and then overwritten for
                     // any other type. For example, level 47 with S500 gives 1.75 * 0.47 = 0.8225,
                     // rounded to 0.82 kg; any other type gives 2.0 * 0.47 = 0.94 kg.
-                    double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeightS500 * (info.level / 100.0), 2);
                     if (!info.type.Equals("S500"))
-                        num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.SupportCubby1Weight = num.ToString() + " kg";
+                        kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.SupportCubby1Weight = kilogram.ToString() + " kg";
                     this.SupportCubby1Batch = this.EpochToDateTime(info.batch);
                     this.SupportCubby1Expiration = this.EpochToDateTime(info.expiration);
                     this.SupportCubby1Color = info.color;
                 }
                 else
                 {
-                    // A present but failed cartridge still shows its level image. An absent one
+                    // A present but INVALID cartridge still shows its level image. An absent one
                     // shows the empty-bay image at index 11.
                     if (info.present)
-                        this.SupportLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.SupportLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.SupportLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
+                        this.SupportLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
                     this.SupportCubby1Weight = "--";
                     this.SupportCubby1Batch = "--";
                     this.SupportCubby1Expiration = "--";
@@ -1007,18 +1007,18 @@ namespace SharkGUI
                         // An active bay gets the highlighted border and a full-size image. Every
                         // other state gets a transparent border and the image shrunk to 75%, so
                         // the active cartridge stands out.
-                        this.Support1Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Support1Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.SupportLevel1, false);
                     }
                     else
                     {
-                        this.Support1Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Support1Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.SupportLevel1, true);
                     }
                 }
                 if (info.present)
                 {
-                    // FAILURE is shown as a fixed message rather than the state name. Absence
+                    // INVALID is shown as a fixed message rather than the state name. Absence
                     // takes precedence over any reported state.
                     if (info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                         this.SupportCubby1Status = info.state.ToString();
@@ -1041,21 +1041,21 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby2_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby2_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.SupportLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
+                    this.SupportLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeightS500 * (info.level / 100.0), 2);
                     if (!info.type.Equals("S500"))
-                        num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.SupportCubby2Weight = num.ToString() + " kg";
+                        kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.SupportCubby2Weight = kilogram.ToString() + " kg";
                     this.SupportCubby2Batch = this.EpochToDateTime(info.batch);
                     this.SupportCubby2Expiration = this.EpochToDateTime(info.expiration);
                     this.SupportCubby2Color = info.color;
@@ -1063,9 +1063,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.SupportLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.SupportLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.SupportLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
+                        this.SupportLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
                     this.SupportCubby2Weight = "--";
                     this.SupportCubby2Batch = "--";
                     this.SupportCubby2Expiration = "--";
@@ -1075,12 +1075,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Support2Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Support2Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.SupportLevel2, false);
                     }
                     else
                     {
-                        this.Support2Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Support2Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.SupportLevel2, true);
                     }
                 }
@@ -1105,21 +1105,21 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby3_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby3_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.PartLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    this.PartLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     // For example, level 47 gives 2.0 * 0.47 = 0.94 kg. The value is rounded to
                     // two decimals and printed in the current culture's number format.
-                    double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.PartCubby1Weight = num.ToString() + " kg";
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.PartCubby1Weight = kilogram.ToString() + " kg";
                     this.PartCubby1Batch = this.EpochToDateTime(info.batch);
                     this.PartCubby1Expiration = this.EpochToDateTime(info.expiration);
                     this.PartCubby1Color = info.color;
@@ -1127,9 +1127,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.PartLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.PartLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.PartLevel1.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
+                        this.PartLevel1.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
                     this.PartCubby1Weight = "--";
                     this.PartCubby1Batch = "--";
                     this.PartCubby1Expiration = "--";
@@ -1139,12 +1139,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Part1Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Part1Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.PartLevel1, false);
                     }
                     else
                     {
-                        this.Part1Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Part1Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.PartLevel1, true);
                     }
                 }
@@ -1168,19 +1168,19 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby4_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby4_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.PartLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.PartCubby2Weight = num.ToString() + " kg";
+                    this.PartLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.PartCubby2Weight = kilogram.ToString() + " kg";
                     this.PartCubby2Batch = this.EpochToDateTime(info.batch);
                     this.PartCubby2Expiration = this.EpochToDateTime(info.expiration);
                     this.PartCubby2Color = info.color;
@@ -1188,9 +1188,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.PartLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.PartLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.PartLevel2.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
+                        this.PartLevel2.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
                     this.PartCubby2Weight = "--";
                     this.PartCubby2Batch = "--";
                     this.PartCubby2Expiration = "--";
@@ -1200,12 +1200,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Part2Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Part2Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.PartLevel2, false);
                     }
                     else
                     {
-                        this.Part2Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Part2Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.PartLevel2, true);
                     }
                 }
@@ -1230,21 +1230,21 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby5_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby5_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.SupportLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
+                    this.SupportLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeightS500 * (info.level / 100.0), 2);
                     if (!info.type.Equals("S500"))
-                        num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.SupportCubby3Weight = num.ToString() + " kg";
+                        kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.SupportCubby3Weight = kilogram.ToString() + " kg";
                     this.SupportCubby3Batch = this.EpochToDateTime(info.batch);
                     this.SupportCubby3Expiration = this.EpochToDateTime(info.expiration);
                     this.SupportCubby3Color = info.color;
@@ -1252,9 +1252,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.SupportLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.SupportLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.SupportLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
+                        this.SupportLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
                     this.SupportCubby3Weight = "--";
                     this.SupportCubby3Batch = "--";
                     this.SupportCubby3Expiration = "--";
@@ -1264,12 +1264,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Support3Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Support3Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.SupportLevel3, false);
                     }
                     else
                     {
-                        this.Support3Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Support3Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.SupportLevel3, true);
                     }
                 }
@@ -1293,21 +1293,21 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby6_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby6_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.SupportLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeightS500 * ((double)info.level / 100.0), 2);
+                    this.SupportLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeightS500 * (info.level / 100.0), 2);
                     if (!info.type.Equals("S500"))
-                        num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.SupportCubby4Weight = num.ToString() + " kg";
+                        kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.SupportCubby4Weight = kilogram.ToString() + " kg";
                     this.SupportCubby4Batch = this.EpochToDateTime(info.batch);
                     this.SupportCubby4Expiration = this.EpochToDateTime(info.expiration);
                     this.SupportCubby4Color = info.color;
@@ -1315,9 +1315,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.SupportLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.SupportLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.SupportLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
+                        this.SupportLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._supportlevels[11]));
                     this.SupportCubby4Weight = "--";
                     this.SupportCubby4Batch = "--";
                     this.SupportCubby4Expiration = "--";
@@ -1327,12 +1327,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Support4Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Support4Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.SupportLevel4, false);
                     }
                     else
                     {
-                        this.Support4Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Support4Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.SupportLevel4, true);
                     }
                 }
@@ -1356,19 +1356,19 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby7_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby7_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.PartLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.PartCubby3Weight = num.ToString() + " kg";
+                    this.PartLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.PartCubby3Weight = kilogram.ToString() + " kg";
                     this.PartCubby3Batch = this.EpochToDateTime(info.batch);
                     this.PartCubby3Expiration = this.EpochToDateTime(info.expiration);
                     this.PartCubby3Color = info.color;
@@ -1376,9 +1376,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.PartLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.PartLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.PartLevel3.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
+                        this.PartLevel3.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
                     this.PartCubby3Weight = "--";
                     this.PartCubby3Batch = "--";
                     this.PartCubby3Expiration = "--";
@@ -1388,12 +1388,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Part3Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Part3Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.PartLevel3, false);
                     }
                     else
                     {
-                        this.Part3Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Part3Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.PartLevel3, true);
                     }
                 }
@@ -1417,19 +1417,19 @@ namespace SharkGUI
         {
             if (!this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.BeginInvoke((Delegate)new MaterialInfoRecievedDeledate(this.cubby8_DataRecieved), new object[2]
+                this.Dispatcher.BeginInvoke(new MaterialInfoRecievedDelegate(this.cubby8_DataRecieved), new object[2]
                 {
                     sender,
-                    (object) info
+                    info
                 });
             }
             else
             {
                 if (info.present && info.state != BriviViaMaterialInformation.CubbyState.INVALID)
                 {
-                    this.PartLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
-                    double num = Math.Round(DLGMaterial5K._totalWeight * ((double)info.level / 100.0), 2);
-                    this.PartCubby4Weight = num.ToString() + " kg";
+                    this.PartLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                    double kilogram = Math.Round(DLGMaterial5K._totalWeight * (info.level / 100.0), 2);
+                    this.PartCubby4Weight = kilogram.ToString() + " kg";
                     this.PartCubby4Batch = this.EpochToDateTime(info.batch);
                     this.PartCubby4Expiration = this.EpochToDateTime(info.expiration);
                     this.PartCubby4Color = info.color;
@@ -1437,9 +1437,9 @@ namespace SharkGUI
                 else
                 {
                     if (info.present)
-                        this.PartLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
+                        this.PartLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[Math.Min(10, Math.Max(0, (int)info.level / 10))]));
                     else
-                        this.PartLevel4.Source = (ImageSource)new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
+                        this.PartLevel4.Source = new BitmapImage(new Uri(DLGMaterial5K._partlevels[11]));
                     this.PartCubby4Weight = "--";
                     this.PartCubby4Batch = "--";
                     this.PartCubby4Expiration = "--";
@@ -1449,12 +1449,12 @@ namespace SharkGUI
                 {
                     if (info.state == BriviViaMaterialInformation.CubbyState.ACTIVE)
                     {
-                        this.Part4Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"ActiveCubby");
+                        this.Part4Active.BorderBrush = (LinearGradientBrush)this.FindResource("ActiveCubby");
                         this.scaleCubby(this.PartLevel4, false);
                     }
                     else
                     {
-                        this.Part4Active.BorderBrush = (Brush)(LinearGradientBrush)this.FindResource((object)"Transparent");
+                        this.Part4Active.BorderBrush = (LinearGradientBrush)this.FindResource("Transparent");
                         this.scaleCubby(this.PartLevel4, true);
                     }
                 }
@@ -1478,13 +1478,13 @@ namespace SharkGUI
         /// </summary>
         private void scaleCubby(Image img, bool scale)
         {
-            double num1 = 100.0;
-            double num2 = 175.0;
-            double num3 = 100.0;
+            double baseWidth = 100.0;
+            double baseHeight = 175.0;
+            double newscale = 100.0;
             if (scale)
-                num3 = 75.0;
-            img.Width = num1 * (num3 / 100.0);
-            img.Height = num2 * (num3 / 100.0);
+                newscale = 75.0;
+            img.Width = baseWidth * (newscale / 100.0);
+            img.Height = baseHeight * (newscale / 100.0);
         }
 
         /// <summary>
@@ -1507,7 +1507,7 @@ namespace SharkGUI
             this.Hide();
             // A subscriber to this event must be attached before any click, since the event is
             // raised without a check.
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1526,7 +1526,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1545,7 +1545,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1564,7 +1564,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1583,7 +1583,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1602,7 +1602,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1621,7 +1621,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
 
         /// <summary>
@@ -1640,7 +1640,7 @@ namespace SharkGUI
                 level = 0.0
             };
             this.Hide();
-            this.ShowDLGMaterialCartridgeInfoEvent((object)this, new ShowDLGEventArgs(matInfo));
+            this.ShowDLGMaterialCartridgeInfoEvent(this, new ShowDLGEventArgs(matInfo));
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media;
 
 
 namespace SharkGUI
@@ -166,7 +165,7 @@ namespace SharkGUI
 
 
         /// <summary>
-        /// Click the Mouse Left button on the button to close the window.
+        /// Click the Mouse Left button on the button to hide the window.
         /// </summary>
         private void lbxItmMaterial_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

@@ -25,31 +25,31 @@ namespace SharkGUI
         {
             add
             {
-                ShowDLGEventHandler _ShowDLGMainMaintenanceEvent2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = this._ShowDLGMainMaintenanceEvent;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = this._ShowDLGMainMaintenanceEvent;
                 do
                 {
-                    _ShowDLGMainMaintenanceEvent2 = showDLGMainMaintenanceEvent;
-                    ShowDLGEventHandler showDLGMainMaintenanceEvent2 = (ShowDLGEventHandler)Delegate.Combine(_ShowDLGMainMaintenanceEvent2, value);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Combine(assumed, value);
                     // CompareExchange stores the combined delegate only if the field still holds
                     // the snapshot; otherwise the loop retries with the newer value.
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, showDLGMainMaintenanceEvent2, _ShowDLGMainMaintenanceEvent2);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, value2, assumed);
                 }
-                while ((object)showDLGMainMaintenanceEvent != (object)_ShowDLGMainMaintenanceEvent2);
+                while ((object)handler != (object)assumed);
             }
             remove
             {
-                ShowDLGEventHandler _ShowDLGMainMaintenanceEvent2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = this._ShowDLGMainMaintenanceEvent;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = this._ShowDLGMainMaintenanceEvent;
                 do
                 {
-                    _ShowDLGMainMaintenanceEvent2 = showDLGMainMaintenanceEvent;
+                    assumed = handler;
                     // Removing a handler that was never added leaves the list unchanged, and
                     // removing the last one sets the field back to null.
-                    ShowDLGEventHandler showDLGMainMaintenanceEvent2 = (ShowDLGEventHandler)Delegate.Remove(_ShowDLGMainMaintenanceEvent2, value);
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, showDLGMainMaintenanceEvent2, _ShowDLGMainMaintenanceEvent2);
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Remove(assumed, value);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, value2, assumed);
                 }
-                while ((object)showDLGMainMaintenanceEvent != (object)_ShowDLGMainMaintenanceEvent2);
+                while ((object)handler != (object)assumed);
             }
         }
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Threading;
 
 namespace SharkGUI
 {
@@ -111,7 +110,7 @@ namespace SharkGUI
         #region Event Handers
       /// <summary>
         /// This event hanlder is called when the user clicks on the System menu item.
-        /// This will close the dialog and call the Main Status dialog to be displayed.
+        /// This will hide the dialog and call the Main Status dialog to be displayed.
         /// </summary>
         private void lbxItmSystem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -124,14 +123,14 @@ namespace SharkGUI
 
         /// <summary>
         /// The message box uses the parameterless constructor, so it shows Yes and No. The answer
-        /// is stored in RetResult but nothing here acts on it.
+        /// is not used.
         /// </summary>
         private void btnCheckXEncoder_Click(object sender, RoutedEventArgs e)
         {
             DLGMessageBox MsgBox = new DLGMessageBox();
             // The owner is cast to MainWindow, which throws InvalidCastException unless _Show has
             // set the owner to a MainWindow.
-            MessageBoxResult RetResult = MsgBox._ShowDialog((MainWindow)Owner, "Proceed Only with a Clean Platform");
+            MsgBox._ShowDialog((MainWindow)Owner, "Proceed Only with a Clean Platform");
         }
         #endregion //Buttons
 

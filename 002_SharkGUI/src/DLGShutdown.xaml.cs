@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Windows;
@@ -18,29 +17,29 @@ namespace SharkGUI
         {
             add
             {
-                ShowDLGEventHandler _ShowDLGMainMaintenanceEvent2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = this._ShowDLGMainMaintenanceEvent;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = this._ShowDLGMainMaintenanceEvent;
                 do
                 {
-                    _ShowDLGMainMaintenanceEvent2 = showDLGMainMaintenanceEvent;
-                    ShowDLGEventHandler showDLGMainMaintenanceEvent2 = (ShowDLGEventHandler)Delegate.Combine(_ShowDLGMainMaintenanceEvent2, value);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Combine(assumed, value);
                     // Stores the new list only if no other thread changed the field since the
                     // snapshot; the loop retries on a mismatch.
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, showDLGMainMaintenanceEvent2, _ShowDLGMainMaintenanceEvent2);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, value2, assumed);
                 }
-                while ((object)showDLGMainMaintenanceEvent != (object)_ShowDLGMainMaintenanceEvent2);
+                while ((object)handler != (object)assumed);
             }
             remove
             {
-                ShowDLGEventHandler _ShowDLGMainMaintenanceEvent2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = this._ShowDLGMainMaintenanceEvent;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = this._ShowDLGMainMaintenanceEvent;
                 do
                 {
-                    _ShowDLGMainMaintenanceEvent2 = showDLGMainMaintenanceEvent;
-                    ShowDLGEventHandler showDLGMainMaintenanceEvent2 = (ShowDLGEventHandler)Delegate.Remove(_ShowDLGMainMaintenanceEvent2, value);
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, showDLGMainMaintenanceEvent2, _ShowDLGMainMaintenanceEvent2);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Remove(assumed, value);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref this._ShowDLGMainMaintenanceEvent, value2, assumed);
                 }
-                while ((object)showDLGMainMaintenanceEvent != (object)_ShowDLGMainMaintenanceEvent2);
+                while ((object)handler != (object)assumed);
             }
         }
 

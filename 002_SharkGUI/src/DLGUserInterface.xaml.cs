@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Media.Animation;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -159,8 +157,7 @@ namespace SharkGUI
             // any other member.
             foreach (DATETIMEFORMAT val in Enum.GetValues(typeof(DATETIMEFORMAT)))
             {
-                DATETIMEFORMAT format = val;
-                switch (format)
+                switch (val)
                 {
                     case DATETIMEFORMAT.FullLongTime:
                         items.Add(DateTime.Now.ToString("F"));

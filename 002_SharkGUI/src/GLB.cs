@@ -115,11 +115,11 @@ namespace SharkGUI
     /// <summary>
     /// Receives the whole job queue; the list may be empty.
     /// </summary>
-    public delegate void JobQueueRecievedDelegate(object sender, List<JobRecord> JobRecrd);
-    public delegate void ModifyJobQueueEventHandler(object sender, JobRecord JobRecrd);
+    public delegate void JobQueueRecievedDelegate(object sender, List<JobRecord> jobRecords);
+    public delegate void ModifyJobQueueEventHandler(object sender, JobRecord jobRecord);
     public delegate void UpdateQueueEventHandler(object sender);
     public delegate void ScreenUpdate_EventHandler(object sender, ScreenEventArgs e);
-    public delegate void MaterialInfoRecievedDeledate(object sender, BriviViaMaterialInformation info);
+    public delegate void MaterialInfoRecievedDelegate(object sender, BriviViaMaterialInformation info);
     public delegate void ShowDLGIntEventHandler(object sender, IntEventArgs Event_Args);
     public delegate void ShowDLGStringEventHandler(object sender, StringEventArgs Event_Args);
     public delegate void ShowDLGEventHandler(object sender, ShowDLGEventArgs Event_Args);

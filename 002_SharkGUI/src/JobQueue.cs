@@ -313,27 +313,27 @@ namespace SharkGUI
         /// The job thread is told first, then the record is dropped locally. No UpdateQueue is
         /// raised here.
         /// </summary>
-        public void DeleteJob(JobRecord JobRcord)
+        public void DeleteJob(JobRecord jobRecord)
         {
-            _jobThread.deleteJob(JobRcord.JobID);
-            this.Remove(JobRcord);
+            _jobThread.deleteJob(jobRecord.JobID);
+            this.Remove(jobRecord);
         }
 
-        public void CopyJob(JobRecord JobRcord)
+        public void CopyJob(JobRecord jobRecord)
         {
             // The local copy keeps the source's JobID until the next list from the job thread
             // replaces the queue.
-            _jobThread.copyJob(JobRcord.JobID);
+            _jobThread.copyJob(jobRecord.JobID);
             JalnoRia.BriviViaJobInformation.Extents ext = new JalnoRia.BriviViaJobInformation.Extents();
-            ext.X = JobRcord.XExtent;
-            ext.Y = JobRcord.YExtent;
-            ext.Z = JobRcord.ZExtent;
+            ext.X = jobRecord.XExtent;
+            ext.Y = jobRecord.YExtent;
+            ext.Z = jobRecord.ZExtent;
 
-            this.Add(new JobRecord(JobRcord.JobName, JobRcord.BuildMode, JobRcord.JobID, JobRcord.PartMaterialUse, JobRcord.PartBMaterialUse, JobRcord.SupportMaterialUse, JobRcord.BTE, JobRcord.JobStatus, ext, JobRcord.JobPreview));
+            this.Add(new JobRecord(jobRecord.JobName, jobRecord.BuildMode, jobRecord.JobID, jobRecord.PartMaterialUse, jobRecord.PartBMaterialUse, jobRecord.SupportMaterialUse, jobRecord.BTE, jobRecord.JobStatus, ext, jobRecord.JobPreview));
             UpdateQueue(this);
         }
 
-        public void PrintLastJob(JobRecord JobRcord)
+        public void PrintLastJob(JobRecord jobRecord)
         {
             // Repeat goes through the button handler, not the job thread.
             _buttonPush.pushRepeatLastJob();

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Collections.Generic;
-using System.Threading;
 using JalnoRia;
 
     namespace SharkGUI
@@ -99,8 +98,8 @@ using JalnoRia;
 
             public void Start()
             {
-                // Start only launches the worker once; a second call while running only sets
-                // _updateRun.
+                // Start only launches the worker once; a second call while running does
+                // nothing.
                 if (!isRunning)
                 {
                     try
@@ -157,9 +156,9 @@ using JalnoRia;
                 try
                 {
                     communicator.Connect();
-                    // The byte passed to JobFirstLastDelete selects the operation: 11 here, 22 for
-                    // promote, 23 for demote and 24 for copy.
-                    communicator.JobFirstLastDelete((byte)11, id);
+                    // The byte passed to JobFirstLastDelete selects the operation: Delete_Job here,
+                    // Promote_Job, Demote_Job and Copy_Job below.
+                    communicator.JobFirstLastDelete((byte)JalnoRiaEnums.TCP_CMD.Delete_Job, id);
                 }
                 finally
                 {
@@ -176,7 +175,7 @@ using JalnoRia;
                 try
                 {
                     communicator.Connect();
-                    communicator.JobFirstLastDelete((byte)22, id);
+                    communicator.JobFirstLastDelete((byte)JalnoRiaEnums.TCP_CMD.Promote_Job, id);
                 }
                 finally
                 {
@@ -193,7 +192,7 @@ using JalnoRia;
                 try
                 {
                     communicator.Connect();
-                    communicator.JobFirstLastDelete((byte)23, id);
+                    communicator.JobFirstLastDelete((byte)JalnoRiaEnums.TCP_CMD.Demote_Job, id);
                 }
                 finally
                 {
@@ -210,7 +209,7 @@ using JalnoRia;
                 try
                 {
                     communicator.Connect();
-                    communicator.JobFirstLastDelete((byte)24, id);
+                    communicator.JobFirstLastDelete((byte)JalnoRiaEnums.TCP_CMD.Copy_Job, id);
                 }
                 finally
                 {
@@ -252,10 +251,10 @@ using JalnoRia;
                             List<JobRecord> list = new List<JobRecord>();
 
                             /*Get active job id and build name*/
-                            bool jobActicve = false;
-                            List<int> list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.SUPPORT_GEN);
-                            if (list2.Count == 0)
-                                list2 = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILDING);
+                            bool jobActive = false;
+                            List<int> activeJobIds = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.SUPPORT_GEN);
+                            if (activeJobIds.Count == 0)
+                                activeJobIds = communicator.GetModelerJobIDs(JalnoRiaEnums.PRINT_QUEUE_TYPES.BUILDING);
                             /*Get job id's, populate records*/
                             foreach (JalnoRiaEnums.PRINT_QUEUE_TYPES jobType in Enum.GetValues(typeof(JalnoRiaEnums.PRINT_QUEUE_TYPES)))
                             {
@@ -271,7 +270,7 @@ using JalnoRia;
                                             // Reset per job so CurrentJob is assigned only from
                                             // the record whose ID matched the current build, never
                                             // from a later job in the same pass.
-                                            jobActicve = false;
+                                            jobActive = false;
                                             // A failure on one job is caught here so the remaining
                                             // jobs in the queue still get records; such a job is
                                             // simply missing from the published list.
@@ -282,19 +281,19 @@ using JalnoRia;
                                                 // When neither queue holds a job, this else branch
                                                 // runs once for every listed job, resending the idle
                                                 // placeholders each time rather than once per poll.
-                                                if (list2.Count > 0)
+                                                if (activeJobIds.Count > 0)
                                                 {
-                                                    if (jobId == list2.First())
+                                                    if (jobId == activeJobIds.First())
                                                     {
                                                         if (BuildNameRecieved != null)
                                                         {
-                                                            String temp = jobInfo.JobName;
+                                                            String buildName = jobInfo.JobName;
                                                             // The title is preferred over the job name whenever
                                                             // it is non-null, matching how displayName is chosen
                                                             // below.
                                                             if (jobInfo.JobTitle != null)
-                                                                temp = jobInfo.JobTitle;
-                                                            BuildNameRecieved.Invoke(this, new StringEventArgs(temp));
+                                                                buildName = jobInfo.JobTitle;
+                                                            BuildNameRecieved.Invoke(this, new StringEventArgs(buildName));
                                                         }
 
                                                         if (BuildTimeEstimateRecieved != null)
@@ -305,7 +304,7 @@ using JalnoRia;
 
                                                         if (BuildSubmitterRecieved != null)
                                                             BuildSubmitterRecieved.Invoke(this, new StringEventArgs(jobInfo.JobSubmitter));
-                                                        jobActicve = true;
+                                                        jobActive = true;
                                                     } 
                                                 }
                                                 else
@@ -338,7 +337,7 @@ using JalnoRia;
                                                 BriviViaJobInformation.Extents extents = jobInfo.extents;
                                                 
                                                 list.Add(new JobRecord(displayName, buildMode, jobId, partWeightModel, partWeightSupport, supportWeight, buildEstimate, jobType, extents, buildPreview));
-                                                if (jobActicve)
+                                                if (jobActive)
                                                     CurrentJob = list.Last();
                                             }
                                             catch (Exception ex)

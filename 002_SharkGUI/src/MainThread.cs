@@ -1,9 +1,6 @@
 using System;
-using System.Windows;
-using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Diagnostics;
 using JalnoRia;
 
@@ -33,14 +30,14 @@ namespace SharkGUI
         public event IntegerRecievedDelegate BuildTimeRemainingRecieved;
         public event MessageRecievedDelegate PartMessageRecieved;
         public event MessageRecievedDelegate SupportMessageRecieved;
-        public event MaterialInfoRecievedDeledate Cubby1Recieved;
-        public event MaterialInfoRecievedDeledate Cubby2Recieved;
-        public event MaterialInfoRecievedDeledate Cubby3Recieved;
-        public event MaterialInfoRecievedDeledate Cubby4Recieved;
-        public event MaterialInfoRecievedDeledate Cubby5Recieved;
-        public event MaterialInfoRecievedDeledate Cubby6Recieved;
-        public event MaterialInfoRecievedDeledate Cubby7Recieved;
-        public event MaterialInfoRecievedDeledate Cubby8Recieved;
+        public event MaterialInfoRecievedDelegate Cubby1Recieved;
+        public event MaterialInfoRecievedDelegate Cubby2Recieved;
+        public event MaterialInfoRecievedDelegate Cubby3Recieved;
+        public event MaterialInfoRecievedDelegate Cubby4Recieved;
+        public event MaterialInfoRecievedDelegate Cubby5Recieved;
+        public event MaterialInfoRecievedDelegate Cubby6Recieved;
+        public event MaterialInfoRecievedDelegate Cubby7Recieved;
+        public event MaterialInfoRecievedDelegate Cubby8Recieved;
         public event IntegerRecievedDelegate Stage1Recieved;
         public event IntegerRecievedDelegate Stage2Recieved;
         public event IntegerRecievedDelegate Stage3Recieved;
@@ -96,8 +93,8 @@ namespace SharkGUI
         }
 
         /// <summary>
-        /// Wakes the worker early so it polls before its 2-second wait ends. Does nothing if the
-        /// thread is not running.
+        /// Calls WakeUp while the thread is running; does nothing otherwise. WakeUp tests the
+        /// calling thread, not the worker, so the worker's 2-second wait is not cut short.
         /// </summary>
         public void Trigger()
         {
@@ -319,7 +316,7 @@ namespace SharkGUI
                     }
 
                     string MachineDisp = Trim(status) + "\n" + Trim(comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_BUILD_MSG));
-                    // status is reused from here on and now holds PRINT_STATUS, not the display
+                    // status is reused from here on and now holds CSP_LOCAL_STATUS_MSG, not the display
                     // message, so every later Contains test checks the print-status text.
                     status = comObj.GetModelerParameter(JalnoRiaEnums.STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS.CSP_LOCAL_STATUS_MSG);
                     if (MessageRecieved != null) MessageRecieved(this, new StringEventArgs(MachineDisp));
@@ -508,7 +505,7 @@ namespace SharkGUI
                 }
                 catch (Exception e)
                 {
-                    if (StatusRecieved != null) StatusRecieved(this, new IntEventArgs(91));
+                    if (StatusRecieved != null) StatusRecieved(this, new IntEventArgs((int)JalnoRiaEnums.MODELER_STATUS.MODELER_UNKNOWN_STATE));
                     if (MessageRecieved != null) MessageRecieved(this, new StringEventArgs("Disconnected..."));
                     if (BuildTimeRemainingRecieved != null) BuildTimeRemainingRecieved(this, new IntEventArgs(0));
                     if (BuildTimeElapsedRecieved != null) BuildTimeElapsedRecieved(this, new IntEventArgs(0));
@@ -535,8 +532,7 @@ namespace SharkGUI
         /// </summary>
         private string Trim(string raw)
         {
-            string trimmed = raw;
-            return trimmed.TrimEnd(new char[] { '\r', '\n', '\0' });
+            return raw.TrimEnd(new char[] { '\r', '\n', '\0' });
         }
     }
 }

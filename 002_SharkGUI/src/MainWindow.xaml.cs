@@ -95,8 +95,8 @@ namespace SharkGUI
             m_DLGAlerts.ShowDLGAlertsUserEmailEvent += new ShowDLGEventHandler(m_DLGAlerts_ShowDLGAlertsUserEmailEvent);
             m_DLGAlerts.ShowDLGAlertsAudioEvent += new ShowDLGEventHandler(m_DLGAlerts_ShowDLGAlertsAudioEvent);
             m_DLGAlerts.ShowDLGAlertsUserInfoEvent += new ShowDLGIntEventHandler(m_DLGAlertsUserEmail_ShowDLGAlertsUserInfoEvent);
-            m_DLGAlerts.EMailAlertsOnStateChanged += new SliderButtonEventHandler(m_DLGEMail_EMailAlertsOnStateChanged);
-            m_DLGAlerts.AudioAlertsOnStateChanged += new SliderButtonEventHandler(m_DLGEMail_AudioAlertsOnStateChanged);
+            m_DLGAlerts.EMailAlertsOnStateChanged += new SliderButtonEventHandler(m_DLGAlerts_EMailAlertsOnStateChanged);
+            m_DLGAlerts.AudioAlertsOnStateChanged += new SliderButtonEventHandler(m_DLGAlerts_AudioAlertsOnStateChanged);
 
             m_DLGAlertsMachineEmail.ShowDLGAlertsEvent += new ShowDLGEventHandler(Show_DLGAlerts);
             m_DLGAlertsUserEmail.ShowDLGAlertsEvent += new ShowDLGEventHandler(Show_DLGAlerts);
@@ -147,8 +147,8 @@ namespace SharkGUI
             m_DLGMachine.MachineModeChange += new DLGButton_ClickEventHandler(DLGMachine_MachineModeChange);
             m_DLGJobInfo.DeleteJob += new ModifyJobQueueEventHandler(m_DLGJobInfo_DeleteJob);
             m_DLGJobInfo.CopyJob += new ModifyJobQueueEventHandler(m_DLGJobInfo_CopyJob);
-            m_DLGNetwork.hostnameRecieved += new MessageRecievedDelegate(DLGMachine_UpdateHostName);
-            m_DLGMainStatus.statusRecieved += new IntegerRecievedDelegate(DLGMachine_UpdateStatus);
+            m_DLGNetwork.hostnameRecieved += new MessageRecievedDelegate(DLGNetwork_UpdateHostName);
+            m_DLGMainStatus.statusRecieved += new IntegerRecievedDelegate(DLGMainStatus_UpdateStatus);
 
             // These header values are only starting values. The network dialog's host-name event
             // and the settings thread's version event replace them later.
@@ -207,14 +207,14 @@ namespace SharkGUI
             source.AddHook(new HwndSourceHook(WndProc));
         }
 
-        private void m_DLGJobInfo_CopyJob(object sender, JobRecord JobRecrd)
+        private void m_DLGJobInfo_CopyJob(object sender, JobRecord jobRecord)
         {
-            m_DLGMainPrint.CopyJob(JobRecrd);
+            m_DLGMainPrint.CopyJob(jobRecord);
         }
 
-        private void m_DLGJobInfo_DeleteJob(object sender, JobRecord JobRecrd)
+        private void m_DLGJobInfo_DeleteJob(object sender, JobRecord jobRecord)
         {
-            m_DLGMainPrint.DeleteJob(JobRecrd);
+            m_DLGMainPrint.DeleteJob(jobRecord);
         }
 
         private void DLGMachine_FilterFanSpeedChange(object sender, RoutedEventArgs e)
@@ -225,15 +225,15 @@ namespace SharkGUI
         {
         }
 
-        private void m_DLGEMail_EMailAlertsOnStateChanged(object sender, bool OnState)
+        private void m_DLGAlerts_EMailAlertsOnStateChanged(object sender, bool OnState)
         {
         }
 
-        private void m_DLGEMail_AudioAlertsOnStateChanged(object sender, bool OnState)
+        private void m_DLGAlerts_AudioAlertsOnStateChanged(object sender, bool OnState)
         {
         }
 
-        private void DLGMachine_UpdateHostName(object sender, StringEventArgs eventArgs)
+        private void DLGNetwork_UpdateHostName(object sender, StringEventArgs eventArgs)
         {
             lblComputerName.Content = eventArgs.Text;
         }
@@ -268,11 +268,11 @@ namespace SharkGUI
                 WindowState = WindowState.Normal;
             }
 
-            // Layout is forced before UpdateDlgPositons so the ActualWidth values it reads belong
+            // Layout is forced before UpdateLabelPanelWidth so the ActualWidth values it reads belong
             // to the new size, not the old one.
             InvalidateVisual();
             UpdateLayout();
-            UpdateDlgPositons();
+            UpdateLabelPanelWidth();
 
             // Calibration runs the touch tools only if their folder exists, then restarts the
             // application whether or not they ran.
@@ -333,7 +333,7 @@ namespace SharkGUI
             lblModel.Content = eventArgs.Text;
         }
 
-        private void DLGMachine_UpdateStatus(object sender, IntEventArgs eventArgs)
+        private void DLGMainStatus_UpdateStatus(object sender, IntEventArgs eventArgs)
         {
             JalnoRiaEnums.MODELER_STATUS status = (JalnoRiaEnums.MODELER_STATUS)eventArgs.Value;
             // The icon list is rebuilt only when the status changes, so repeated reports of the
@@ -736,15 +736,15 @@ namespace SharkGUI
                 dialog.Left = Left;
                 dialog.Top = Top + MainGrid.RowDefinitions[0].ActualHeight;
             }
-            UpdateDlgPositons();
+            UpdateLabelPanelWidth();
         }
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            UpdateDlgPositons();
+            UpdateLabelPanelWidth();
         }
 
-        private void UpdateDlgPositons()
+        private void UpdateLabelPanelWidth()
         {
             // The label panel takes the width left beside the two icon panels, less 20. For the
             // 600-wide window: 600 - 70 (status canvas) - 20 - 74 (64 image + 5 margin on each

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 
 namespace SharkGUI
@@ -45,7 +44,7 @@ namespace SharkGUI
                 parser = new IniParser(_ActiveFilePath);
                 readFile();
             }
-            catch (Exception DialogException)
+            catch (Exception)
             {
 
             }
@@ -136,7 +135,7 @@ namespace SharkGUI
                             }
                     }
                 }
-                catch (Exception DialogException)
+                catch (Exception)
                 {
                     DateTimeFormat = DATETIMEFORMAT.FullShortTime.ToString();
                 }
@@ -180,7 +179,7 @@ namespace SharkGUI
                 setting = parser.GetSetting("UserInterface", "Connection");
                 if (setting.Length > 0) _PrinterConnection = setting;
             }
-            catch (Exception DialogException)
+            catch (Exception)
             {
                 _PrinterConnection = "127.0.0.1";
                 _DateTimeFormat = DATETIMEFORMAT.FullShortTime.ToString();

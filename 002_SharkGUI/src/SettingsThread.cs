@@ -6,7 +6,7 @@ namespace SharkGUI
     using JalnoRia;
     
     /// <summary>
-    /// Background worker thread for SettingsWindow (network/printer settings).
+    /// Background worker thread for the settings screens (network/printer settings).
     /// </summary>
     internal class SettingsThread : WorkerThread
     {
@@ -69,7 +69,7 @@ namespace SharkGUI
             } 
         }
 
-      /// <summary>Starts the worker thread for the SettingsWindow.</summary>
+      /// <summary>Starts the worker thread for the settings screens.</summary>
       public void Start()
       {
         if ( !isRunning )
@@ -86,7 +86,7 @@ namespace SharkGUI
         }
       }
 
-      /// <summary>Triggers an iteration of the background worker (breaks sleep).</summary>
+      /// <summary>Makes the next iteration of the background worker run in full (WakeUp does not break its sleep).</summary>
       public void Trigger()
       {
           // Set before the wake-up, so a woken worker runs the pass, and the one-time block with it.
@@ -449,7 +449,7 @@ namespace SharkGUI
       /// <summary>
       /// sets the options for email
       /// </summary>
-      /// <param name="value">0=attach file|1=attach link|2=link to file</param>
+      /// <param name="value">bit mask: 1=print start|2=complete|4=abort|8=low cartridge</param>
       public void setEmailOptions( int value )
       {
           BriviVia30003500Communication comm = new BriviVia30003500Communication(preferences.PrinterConnection);
@@ -624,10 +624,10 @@ namespace SharkGUI
                             {
                                 sb.Insert(i, ':');
                             }
-                            string hdr = sb.ToString();
+                            string formattedMac = sb.ToString();
                             if (this.macRecieved != null)
                             {
-                                this.macRecieved(this, new StringEventArgs(hdr)); //hex style
+                                this.macRecieved(this, new StringEventArgs(formattedMac)); //hex style
                             }
                             if (this.macRawRecieved != null)
                             {
@@ -761,8 +761,7 @@ namespace SharkGUI
       /// <returns>trimmed string</returns>
       private string Trim(string raw )
       {
-          string str = raw;
-          return str.TrimEnd( '\r', '\n', '\0' );
+          return raw.TrimEnd( '\r', '\n', '\0' );
           
       }
 

@@ -17,9 +17,9 @@ namespace SharkGUI
             Job_Record = null;
         }
 
-        public ShowDLGEventArgs(JobRecord JobRcrd)
+        public ShowDLGEventArgs(JobRecord jobRecord)
         {
-            Job_Record = JobRcrd;
+            Job_Record = jobRecord;
         }
 
         public ShowDLGEventArgs(MatInfo info)
@@ -27,10 +27,10 @@ namespace SharkGUI
             _matInfo = info;
         }
 
-        public ShowDLGEventArgs(String name, JobRecord JobRcrd)
+        public ShowDLGEventArgs(String name, JobRecord jobRecord)
         {
             _Name = name;
-            Job_Record = JobRcrd;
+            Job_Record = jobRecord;
         }
 
     }

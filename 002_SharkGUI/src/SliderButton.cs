@@ -65,16 +65,16 @@ namespace SharkGUI {
             // only committed on mouse-up.
             if (m_SliderPos > (m_SliderXMaxPos / 2))
             {
-                var Thickness = tbxSlider.Margin;
-                Thickness.Left = 15;
-                tbxSlider.Margin = Thickness;
+                var margin = tbxSlider.Margin;
+                margin.Left = 15;
+                tbxSlider.Margin = margin;
                 tbxSlider.Text = "On";
             }
             else
             {
-                var Thickness = tbxSlider.Margin;
-                Thickness.Left = 30;
-                tbxSlider.Margin = Thickness;
+                var margin = tbxSlider.Margin;
+                margin.Left = 30;
+                tbxSlider.Margin = margin;
                 tbxSlider.Text = "Off";
             }
         }
@@ -96,9 +96,9 @@ namespace SharkGUI {
         {
             m_SliderPos = m_SliderXMaxPos;
             SliderXThumb.RenderTransform = new System.Windows.Media.TranslateTransform(m_SliderPos, 0);
-            var Thickness = tbxSlider.Margin;
-            Thickness.Left = 15;
-            tbxSlider.Margin = Thickness;
+            var margin = tbxSlider.Margin;
+            margin.Left = 15;
+            tbxSlider.Margin = margin;
             tbxSlider.Text = "On";
 
             // The event fires only on a real change, so re-setting the same state raises nothing.
@@ -114,9 +114,9 @@ namespace SharkGUI {
         {
             m_SliderPos = m_SliderXMinPos;
             SliderXThumb.RenderTransform = new System.Windows.Media.TranslateTransform(m_SliderPos, 0);
-            var Thickness = tbxSlider.Margin;
-            Thickness.Left = 30;
-            tbxSlider.Margin = Thickness;
+            var margin = tbxSlider.Margin;
+            margin.Left = 30;
+            tbxSlider.Margin = margin;
             tbxSlider.Text = "Off";
             if (m_OnState)
             {

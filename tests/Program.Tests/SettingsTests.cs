@@ -139,7 +139,7 @@ namespace Program.Tests
         public void EmailSettingsAreReadBackAndTheTestEmailGivesThePrintersAnswer()
         {
             // DLGAlertsMachineEmail's Use (the DNS servers as the screen last received them),
-            // DLG_UserEmailInfo's Use (complete and low material: 2 | 8), DLGAlerts' switch.
+            // DLGAlertsUserInfo's Use (complete and low material: 2 | 8), DLGAlerts' switch.
             _modeler.Call(() => _settings.setSMTPServer("smtp.shark.test"));
             _modeler.Call(() => _settings.setSMTPPort(Convert.ToInt32("2525")));
             _modeler.Call(() => _settings.setDNSParams("192.168.1.2", "192.168.1.3"));
@@ -168,7 +168,7 @@ namespace Program.Tests
         [Fact]
         public void UpgradeCodesAreRefusedByThePrintersPurchaseCheck()
         {
-            // DlgToolsUpgrades sends one code per Use; the printer's check decides the flags.
+            // DLGToolsUpgrades sends one code per Use; the printer's check decides the flags.
             _modeler.Call(() => _settings.setProUpgradeCode("PRO-0000-1111"));
             _modeler.Call(() => _settings.setMaxUpgradeCode("MAX-2222-3333"));
             _modeler.Call(() => _settings.setPlusUpgradeCode("PLUS-4444-5555"));

@@ -3,7 +3,6 @@ namespace SharkGUI {
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using System.Xml.Serialization;
 
     /// <summary>
     /// Interaction logic for DLGBuildPreview.xaml

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
+using JalnoRia;
 
 namespace SharkGUI
 {
@@ -300,7 +301,7 @@ namespace SharkGUI
         void Toggle_ButtonOnStateChanged(object sender, bool OnState)
         {
             _settingsThread.Pause();
-            AlertsEnum x = ((UserListBoxItem)((SliderButton)sender).Tag).Alert;
+            AlertsEnum alert = ((UserListBoxItem)((SliderButton)sender).Tag).Alert;
         }
 
         /// <summary>
@@ -355,10 +356,10 @@ namespace SharkGUI
             }
 
             int options = eventArgs.Value;
-            PrintStartEmail =       (options & 1) > 0;
-            PrintCompleteEmail =    (options & 2) > 0;
-            PrintAbortEmail =       (options & 4) > 0;
-            LowMaterialEmail =      (options & 8) > 0;
+            PrintStartEmail =       (options & (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_START) > 0;
+            PrintCompleteEmail =    (options & (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_COMPLETE) > 0;
+            PrintAbortEmail =       (options & (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_ABORT) > 0;
+            LowMaterialEmail =      (options & (int)JalnoRiaEnums.EMAIL_OPTIONS.LOW_CARTRIDGE) > 0;
         }
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)
@@ -386,19 +387,19 @@ namespace SharkGUI
             int options = 0;
             if (PrintStartEmail)
             {
-                options |= 1;
+                options |= (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_START;
             }
             if (PrintCompleteEmail)
             {
-                options |= 2;
+                options |= (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_COMPLETE;
             }
             if (PrintAbortEmail)
             {
-                options |= 4;
+                options |= (int)JalnoRiaEnums.EMAIL_OPTIONS.BUILD_ABORT;
             }
             if (LowMaterialEmail)
             {
-                options |= 8;
+                options |= (int)JalnoRiaEnums.EMAIL_OPTIONS.LOW_CARTRIDGE;
             }
             _settingsThread.setEmailOptions(options);
             _settingsThread.Trigger();

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Windows;
 
 namespace SharkGUI
 {
@@ -10,7 +9,7 @@ namespace SharkGUI
 	public enum AlertsEnum
 	{
 		[Description("Print Start")] ALERT_BUILD_START,
-		[Description("Print Complete")] ALERT_BUILD_COMPELTE,
+		[Description("Print Complete")] ALERT_BUILD_COMPLETE,
 		[Description("Print Abort")] ALERT_BUILD_ABORT,
 		[Description("Low Cartridge")] ALERT_LOW_MATERIAL
 	}

@@ -33,30 +33,30 @@ namespace SharkGUI
         {
             add
             {
-                ShowDLGEventHandler handler2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = _showDLGMainMaintenance;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = _showDLGMainMaintenance;
                 do
                 {
-                    handler2 = showDLGMainMaintenanceEvent;
-                    ShowDLGEventHandler handler3 = (ShowDLGEventHandler)Delegate.Combine(handler2, value);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Combine(assumed, value);
                     // If another thread changed the field since it was read, the exchange fails,
-                    // the returned value differs from handler2, and the loop retries with the
+                    // the returned value differs from assumed, and the loop retries with the
                     // newer delegate.
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainMaintenance, handler3, handler2);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainMaintenance, value2, assumed);
                 }
-                while (showDLGMainMaintenanceEvent != handler2);
+                while (handler != assumed);
             }
             remove
             {
-                ShowDLGEventHandler handler2;
-                ShowDLGEventHandler showDLGMainMaintenanceEvent = _showDLGMainMaintenance;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = _showDLGMainMaintenance;
                 do
                 {
-                    handler2 = showDLGMainMaintenanceEvent;
-                    ShowDLGEventHandler handler3 = (ShowDLGEventHandler)Delegate.Remove(handler2, value);
-                    showDLGMainMaintenanceEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainMaintenance, handler3, handler2);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Remove(assumed, value);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainMaintenance, value2, assumed);
                 }
-                while (showDLGMainMaintenanceEvent != handler2);
+                while (handler != assumed);
             }
 
         }
@@ -66,27 +66,27 @@ namespace SharkGUI
         {
             add
             {
-                ShowDLGEventHandler handler2;
-                ShowDLGEventHandler showDLGMainStatusEvent = _showDLGMainStatus;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = _showDLGMainStatus;
                 do
                 {
-                    handler2 = showDLGMainStatusEvent;
-                    ShowDLGEventHandler handler3 = (ShowDLGEventHandler)Delegate.Combine(handler2, value);
-                    showDLGMainStatusEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainStatus, handler3, handler2);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Combine(assumed, value);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainStatus, value2, assumed);
                 }
-                while (showDLGMainStatusEvent != handler2);
+                while (handler != assumed);
             }
             remove
             {
-                ShowDLGEventHandler handler2;
-                ShowDLGEventHandler showDLGMainStatusEvent = _showDLGMainStatus;
+                ShowDLGEventHandler assumed;
+                ShowDLGEventHandler handler = _showDLGMainStatus;
                 do
                 {
-                    handler2 = showDLGMainStatusEvent;
-                    ShowDLGEventHandler handler3 = (ShowDLGEventHandler)Delegate.Remove(handler2, value);
-                    showDLGMainStatusEvent = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainStatus, handler3, handler2);
+                    assumed = handler;
+                    ShowDLGEventHandler value2 = (ShowDLGEventHandler)Delegate.Remove(assumed, value);
+                    handler = Interlocked.CompareExchange<ShowDLGEventHandler>(ref _showDLGMainStatus, value2, assumed);
                 }
-                while (showDLGMainStatusEvent != handler2);
+                while (handler != assumed);
             }
         }
 

@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 
-using System.Management;
 using JalnoRia;
 using PRINT_QUEUE_TYPES = JalnoRia.JalnoRiaEnums.PRINT_QUEUE_TYPES;
 
@@ -48,13 +47,13 @@ namespace SharkGUI
 
         // -------------------------------------------------------------------------------
         /// <summary>
-        /// A ShowDLgBuildHistory occurs when the Build History is requested
+        /// A ShowDLGBuildHistoryEvent occurs when the Build History is requested
         /// </summary>
         public event ShowDLGStringEventHandler ShowDLGBuildHistoryEvent;
 
         // -------------------------------------------------------------------------------
         /// <summary>
-        /// A ShowDLgBuildPreview occurs when the Build Preview is requested
+        /// A ShowDLGBuildPreviewEvent occurs when the Build Preview is requested
         /// </summary>
         public event ShowDLGEventHandler ShowDLGBuildPreviewEvent;
 
@@ -305,9 +304,9 @@ namespace SharkGUI
         /// The queue is forced to update and the lists are then redrawn directly, so the display
         /// reflects the deletion at once.
         /// </summary>
-        public void DeleteJob(JobRecord JobRecrd)
+        public void DeleteJob(JobRecord jobRecord)
         {
-            m_JobQueue.DeleteJob(JobRecrd);
+            m_JobQueue.DeleteJob(jobRecord);
 
             m_JobQueue.forceUpdate();
 
@@ -317,9 +316,9 @@ namespace SharkGUI
         /// <summary>
         /// Redraws the lists right after the copy so the new job appears at once.
         /// </summary>
-        public void CopyJob(JobRecord JobRecrd)
+        public void CopyJob(JobRecord jobRecord)
         {
-            m_JobQueue.CopyJob(JobRecrd);
+            m_JobQueue.CopyJob(jobRecord);
 
             DisplayJobQueue();
         }
