@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Runtime.InteropServices;
-using JalnoRia;
 using System.IO;
 using System.Threading;
 
@@ -88,13 +87,13 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 100;
+            packet.cmd = (byte)TCP_CMD.Send_Button_Event;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
             // The length field counts only the bytes after the 4-byte header (cmd, tag and two
             // length bytes). The byte cast keeps only the low 8 bits, so bodies over 255 bytes
             // would need msb_packet_length set too.
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             packet.Database_id = (int)btn;
             packet.Database_key = 0;
 
@@ -109,7 +108,7 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 68;
+            packet.cmd = (byte)TCP_CMD.Get_Modeler_Type_Info;
             packet.tag = 0;
             packet.msb_packet_length = 0;
             // Fixed at 8, the two int fields after the header, rather than computed from the
@@ -131,10 +130,10 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 94;
+            packet.cmd = (byte)TCP_CMD.Get_Secure_Int;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             packet.Database_id = (int)param;
             packet.Database_key = 0;
 
@@ -159,10 +158,10 @@ namespace JalnoRia
         {
             bool secure = true;
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 93;
+            packet.cmd = (byte)TCP_CMD.Get_Secure_String;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             packet.Database_id = (int)param;
             packet.Database_key = 0;
 
@@ -180,11 +179,11 @@ namespace JalnoRia
         {
             bool secure = true;
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 5;
+            packet.cmd = (byte)TCP_CMD.Get_Database_String;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
-            packet.Database_id = 25;
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
+            packet.Database_id = (int)TABLE_ID.COMMON_STRING_TABLE;
             packet.Database_key = (int)param;
 
             this.SendStuff(StructToBytes(packet), secure);
@@ -202,15 +201,15 @@ namespace JalnoRia
             bool secure = true;
 
             database_cmd_struct packet = new database_cmd_struct();
-            packet.cmd = 42;
+            packet.cmd = (byte)TCP_CMD.Set_Database_Value;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
-            packet.Database_id = 5;
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
+            packet.Database_id = (int)TABLE_ID.MODELER_INTERFACE;
             packet.Database_key = (int)param;
             packet.Key_value = value;
             this.SendStuff(StructToBytes(packet), secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
         }
 
         public void SetModelerParameter(COMMUNICATION_INTS param, int value)
@@ -218,15 +217,15 @@ namespace JalnoRia
             bool secure = true;
 
             database_cmd_struct packet = new database_cmd_struct();
-            packet.cmd = 42;
+            packet.cmd = (byte)TCP_CMD.Set_Database_Value;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
-            packet.Database_id = 23;
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
+            packet.Database_id = (int)TABLE_ID.COMMON_INT_TABLE;
             packet.Database_key = (int)param;
             packet.Key_value = value;
             this.SendStuff(StructToBytes(packet), secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
         }
 
         public void SetModelerParameter(SECURE_INT_PARAMETER param, int value)
@@ -234,15 +233,15 @@ namespace JalnoRia
             bool secure = true;
 
             database_cmd_struct packet = new database_cmd_struct();
-            packet.cmd = 96;
+            packet.cmd = (byte)TCP_CMD.Set_Secure_Int;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             packet.Database_id = 0;
             packet.Database_key = (int)param;
             packet.Key_value = value;
             this.SendStuff(StructToBytes(packet), secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
         }
         
         public void SetModelerParameter(SECURE_STRING_PARAMETER param, String value)
@@ -253,7 +252,7 @@ namespace JalnoRia
             // 4 = 8.
             value += '\0';
             Byte[] buffer = new Byte[255];
-            buffer[0] = 95;
+            buffer[0] = (byte)TCP_CMD.Set_Secure_String;
             buffer[1] = 0;
             buffer[2] = 0;
             // The length covers the 4 bytes of param (bytes 4 to 7) plus the string. Only param's
@@ -269,7 +268,7 @@ namespace JalnoRia
             // All 255 bytes are sent whatever the length byte says. The bytes after the payload
             // are zeros.
             this.SendStuff(buffer, secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
         }
 
         public void SetModelerParameter(STRING_PARAMETERS_WHICH_MUST_MATCH_TJ_AND_AURORA_CLIENTS param, String value)
@@ -277,18 +276,18 @@ namespace JalnoRia
             bool secure = true;
 
             database_cmd_string_struct packet = new database_cmd_string_struct();
-            packet.cmd = 6;
+            packet.cmd = (byte)TCP_CMD.Set_Database_String;
             packet.tag = 0;
             packet.msb_packet_length = 0;
             // The length counts the table id, the key and the fixed-size text field.
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             // These fields are kept in host order, so they are swapped here. The table and key
             // are those that GetModelerParameter reads the same parameter from.
-            packet.database_id = IPAddress.HostToNetworkOrder(25);
+            packet.database_id = IPAddress.HostToNetworkOrder((int)TABLE_ID.COMMON_STRING_TABLE);
             packet.database_key = IPAddress.HostToNetworkOrder((int)param);
             packet.key_value = value;
             this.SendStuff(StructToBytes(packet), secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
         }
 
         //
@@ -299,11 +298,11 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 41;
+            packet.cmd = (byte)TCP_CMD.Get_Database_Value;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
-            packet.Database_id = 5;
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
+            packet.Database_id = (int)TABLE_ID.MODELER_INTERFACE;
             packet.Database_key = (int)param;
             this.SendStuff(StructToBytes(packet), secure);
             int ackCode = this.ReceiveAck(secure);
@@ -325,11 +324,11 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 41;
+            packet.cmd = (byte)TCP_CMD.Get_Database_Value;
             packet.tag = 0;
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
-            packet.Database_id = 23;
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
+            packet.Database_id = (int)TABLE_ID.COMMON_INT_TABLE;
             packet.Database_key = (int)param;
             this.SendStuff(StructToBytes(packet), secure);
             int ackCode;
@@ -365,25 +364,25 @@ namespace JalnoRia
             switch (queue)
             { 
                 case PRINT_QUEUE_TYPES.PENDING:
-                    cmd.cmd = 60;
+                    cmd.cmd = (byte)TCP_CMD.Get_Pending_Job_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.SUPPORT_GEN:
-                    cmd.cmd = 61;
+                    cmd.cmd = (byte)TCP_CMD.Get_Support_Generation_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILDING:
-                    cmd.cmd = 62;
+                    cmd.cmd = (byte)TCP_CMD.Get_Building_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILD_LOG:
-                    cmd.cmd = 63;
+                    cmd.cmd = (byte)TCP_CMD.Get_Build_Log_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILD_LAST:
-                    cmd.cmd = 59;
+                    cmd.cmd = (byte)TCP_CMD.Get_Last_Build_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.MOVED:
-                    cmd.cmd = 64;
+                    cmd.cmd = (byte)TCP_CMD.Get_Moved_Queue_Status;
                     break;
                 default:
-                    cmd.cmd = 60;
+                    cmd.cmd = (byte)TCP_CMD.Get_Pending_Job_Queue_Status;
                     break;
 
             }
@@ -395,7 +394,7 @@ namespace JalnoRia
             int ackCode = this.ReceiveAck(secure);
             // The array is sized from the reply length only as a placeholder. It is replaced when
             // a payload arrives, and stays empty when ackCode is 0.
-            int[] resultData = new int[(int)ackCode / 4];
+            int[] resultData = new int[ackCode / 4];
 
             if (ackCode > 0)
             {
@@ -419,25 +418,25 @@ namespace JalnoRia
             switch (queue)
             { 
                 case PRINT_QUEUE_TYPES.PENDING:
-                    cmd.cmd = 60;
+                    cmd.cmd = (byte)TCP_CMD.Get_Pending_Job_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.SUPPORT_GEN:
-                    cmd.cmd = 61;
+                    cmd.cmd = (byte)TCP_CMD.Get_Support_Generation_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILDING:
-                    cmd.cmd = 62;
+                    cmd.cmd = (byte)TCP_CMD.Get_Building_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILD_LOG:
-                    cmd.cmd = 63;
+                    cmd.cmd = (byte)TCP_CMD.Get_Build_Log_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.BUILD_LAST:
-                    cmd.cmd = 59;
+                    cmd.cmd = (byte)TCP_CMD.Get_Last_Build_Queue_Status;
                     break;
                 case PRINT_QUEUE_TYPES.MOVED:
-                    cmd.cmd = 64;
+                    cmd.cmd = (byte)TCP_CMD.Get_Moved_Queue_Status;
                     break;
                 default:
-                    cmd.cmd = 60;
+                    cmd.cmd = (byte)TCP_CMD.Get_Pending_Job_Queue_Status;
                     break;
 
             }
@@ -447,7 +446,7 @@ namespace JalnoRia
 
             this.SendStuff(StructToBytes(cmd), secure);
             int ackCode = this.ReceiveAck(secure);
-            int[] resultData = new int[(int)ackCode / 4];
+            int[] resultData = new int[ackCode / 4];
 
             if (ackCode > 0)
             {
@@ -467,23 +466,23 @@ namespace JalnoRia
             String holder = "";
 
             cmd_struct cmd = new cmd_struct();
-                cmd.cmd = 60;
+                cmd.cmd = (byte)TCP_CMD.Get_Pending_Job_Queue_Status;
             cmd.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             cmd.msb_packet_length = 0;
             cmd.lsb_packet_length = 0;
 
             this.SendStuff(StructToBytes(cmd), secure);
             int ackCode = this.ReceiveAck(secure);
-            int[] resultData = new int[(int)ackCode / 4];
+            int[] resultData = new int[ackCode / 4];
 
             if (ackCode > 0)
             {
                 resultData = this.ReceiveInts(ackCode, secure);
                 JobCmdStruct JobCmd = new JobCmdStruct();
-                JobCmd.cmd = 50;
+                JobCmd.cmd = (byte)TCP_CMD.Get_Job_Status;
                 JobCmd.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
                 JobCmd.msb_packet_length = 0;
-                JobCmd.lsb_packet_length = (byte)(4);
+                JobCmd.lsb_packet_length = KEY_SIZE;
                 // [0] represents max number of entries
                 //  if ackCode is greater than 4, then there was at least 1 specified queue. 
                 for (int i = 0; i < resultData[0] && 2 + 2 * i < resultData.Length; i++)
@@ -506,10 +505,10 @@ namespace JalnoRia
             bool secure = true;
 
             JobCmdStruct packet = new JobCmdStruct();
-            packet.cmd = 50;
+            packet.cmd = (byte)TCP_CMD.Get_Job_Status;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);          //Pk#, Command, db key
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);          //Pk#, Command, db key
             packet.Key = jobID;
 
             this.SendStuff(StructToBytes(packet), secure);
@@ -526,8 +525,7 @@ namespace JalnoRia
                 throw new Exception("GetJobInformation Error - invalid jobID");
             }
 
-            BriviViaJobInformation BriviViaJobInformationData = new BriviViaJobInformation(JobInfoString);
-            return BriviViaJobInformationData;
+            return new BriviViaJobInformation(JobInfoString);
         }
         public int JobFirstLastDelete(byte JobCommand, int JobID)
         {
@@ -537,16 +535,15 @@ namespace JalnoRia
             packet.cmd = JobCommand;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);          //Pk#, Command, db key
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);          //Pk#, Command, db key
             packet.Key = JobID;
 
             this.SendStuff(StructToBytes(packet), secure);
 
-            String holder = "";
             int ackCode = this.ReceiveAck(secure);
             if (ackCode > 0)
             {
-                holder += this.ReceiveString(ackCode, secure);
+                this.ReceiveString(ackCode, secure);
                 // Any payload counts as failure (-1). It is still read so that the next request
                 // does not see it as a reply header.
                 return -1;
@@ -558,7 +555,7 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 12;
+            packet.cmd = (byte)TCP_CMD.Move_Job;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
             packet.lsb_packet_length = 8;          //Pk#, Command, db key
@@ -567,11 +564,10 @@ namespace JalnoRia
 
             this.SendStuff(StructToBytes(packet), secure);
 
-            String holder = "";
             int ackCode = this.ReceiveAck(secure);
             if (ackCode > 0)
             {
-                holder += this.ReceiveString(ackCode, secure);
+                this.ReceiveString(ackCode, secure);
                 return -1;
             }
             return 0;
@@ -580,15 +576,15 @@ namespace JalnoRia
         //
         // Misc functions
         //
-        public BriviViaMaterialInformation GetModelermMaterialInformation(int cubbyID)
+        public BriviViaMaterialInformation GetModelerMaterialInformation(int cubbyID)
         {
                     bool secure = true;
 
             JobCmdStruct packet = new JobCmdStruct();
-            packet.cmd = 101;
+            packet.cmd = (byte)TCP_CMD.Get_Material_Status;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);          //Pk#, Command, db key
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);          //Pk#, Command, db key
             packet.Key = cubbyID;
 
 
@@ -602,8 +598,7 @@ namespace JalnoRia
             {
                 resultData = this.ReceiveString(ackCode, secure);
             }
-            BriviViaMaterialInformation results = new BriviViaMaterialInformation(resultData);
-            return results;
+            return new BriviViaMaterialInformation(resultData);
 
 
         }
@@ -612,10 +607,10 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 102;
+            packet.cmd = (byte)TCP_CMD.Get_Modeler_Statistics;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
             packet.Database_id = 0;
             packet.Database_key = 0;                                   // no key for data requests
 
@@ -634,7 +629,7 @@ namespace JalnoRia
             bool secure = true;
 
             cmd_struct packet = new cmd_struct();
-            packet.cmd = 17;
+            packet.cmd = (byte)TCP_CMD.Get_File;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
             // The length covers the file name plus its terminating zero. Since only the low byte
@@ -660,7 +655,7 @@ namespace JalnoRia
                     File.Write(this.ReceiveBytes(ackLength, secure), 0, ackLength);
                     if (BriviVia30003500ErrorCodeEnums.CMD_ACK.CMD_MORE_DATA == responseType)
                     {
-                        packet.cmd = 38;
+                        packet.cmd = (byte)TCP_CMD.Get_More_Data;
                         packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
                         packet.msb_packet_length = 0;
                         packet.lsb_packet_length = (byte)(fileNameToGetFromModeler.Length + 1);
@@ -688,7 +683,7 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 103;
+            packet.cmd = (byte)TCP_CMD.Set_Shark_Chamber_Light;
             packet.tag = 0;
             packet.msb_packet_length = 0;
             packet.lsb_packet_length = 8;
@@ -712,7 +707,7 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 104;
+            packet.cmd = (byte)TCP_CMD.Get_Shark_Chamber_Light;
             packet.tag = 0;                //not used
             packet.msb_packet_length = 0;
             packet.lsb_packet_length = 8;
@@ -735,7 +730,7 @@ namespace JalnoRia
             bool secure = true;
 
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 120;
+            packet.cmd = (byte)TCP_CMD.Set_Build_Style;
 
             packet.tag = 0;                                   // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
@@ -753,7 +748,7 @@ namespace JalnoRia
             value += '\0';
 
             byte[] buffer = new byte[255];
-            buffer[0] = 121;
+            buffer[0] = (byte)TCP_CMD.Set_Network_Params;
             buffer[1] = 0;
             buffer[2] = 0;
             // This packet has no 4-byte key field: the string starts at byte 4, yet the length
@@ -761,7 +756,7 @@ namespace JalnoRia
             buffer[3] = (byte)(4 + (ASCIIEncoding.ASCII.GetBytes(value)).Count());
             System.Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(value), 0, buffer, 4, (ASCIIEncoding.ASCII.GetBytes(value)).Count());
             this.SendStuff(buffer, secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
 
             return 0;
         }
@@ -772,7 +767,7 @@ namespace JalnoRia
             value += '\0';
 
             byte[] buffer = new byte[255];
-            buffer[0] = 122;
+            buffer[0] = (byte)TCP_CMD.Set_Network_DNS;
             buffer[1] = 0;
             buffer[2] = 0;
             // Bytes 4 to 7 are a zero key, so the string starts at byte 8, unlike SetNetworkParams
@@ -784,7 +779,7 @@ namespace JalnoRia
             buffer[7] = 0;
             System.Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(value), 0, buffer, 8, (ASCIIEncoding.ASCII.GetBytes(value)).Count());
             this.SendStuff(buffer, secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
 
             return 0;
         }
@@ -793,16 +788,16 @@ namespace JalnoRia
         {
             bool secure = true;
 
-            string value2 = value + '\0';
+            value += '\0';
 
             byte[] buffer = new byte[255];
-            buffer[0] = 123;
+            buffer[0] = (byte)TCP_CMD.Set_Computer_Name;
             buffer[1] = 0;
             buffer[2] = 0;
-            buffer[3] = (byte)(4 + (ASCIIEncoding.ASCII.GetBytes(value2)).Count());
-            System.Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(value2), 0, buffer, 4, (ASCIIEncoding.ASCII.GetBytes(value2)).Count());
+            buffer[3] = (byte)(4 + (ASCIIEncoding.ASCII.GetBytes(value)).Count());
+            System.Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(value), 0, buffer, 4, (ASCIIEncoding.ASCII.GetBytes(value)).Count());
             this.SendStuff(buffer, secure);
-            int ackCode = this.ReceiveAck(secure);
+            this.ReceiveAck(secure);
 
             return 0;
 
@@ -835,10 +830,10 @@ namespace JalnoRia
             bool secure = true;
 
             cmd_struct packet = new cmd_struct();
-            packet.cmd = 105;
+            packet.cmd = (byte)TCP_CMD.Send_Test_Email;
             packet.tag = 0;                                             // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
-            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - 4);
+            packet.lsb_packet_length = (byte)(Marshal.SizeOf(packet) - CMD_HEADER_LENGTH);
 
             this.SendStuff(StructToBytes(packet), secure);
 
@@ -954,7 +949,7 @@ namespace JalnoRia
             // 0x8000 or more negative, and callers then treat the reply as empty.
             length = (Int16)(receivedAckBytes[2] << 8);
             length += (Int16)receivedAckBytes[3];
-            return (int)length;
+            return length;
 
         }
         private int ReceiveAck(bool secure)
@@ -964,19 +959,19 @@ namespace JalnoRia
         }
         private String ReceiveString(int stringlength, bool secure)
         {
-            byte[] packetQueData = new Byte[stringlength];
-            if (secure) BriviVia30003500CommunicationSocketSecure.Receive(ref packetQueData, (UInt32)stringlength);
-            else BriviVia30003500CommunicationSocket.client.Receive(packetQueData, stringlength, SocketFlags.None);
+            byte[] receivedData = new Byte[stringlength];
+            if (secure) BriviVia30003500CommunicationSocketSecure.Receive(ref receivedData, (UInt32)stringlength);
+            else BriviVia30003500CommunicationSocket.client.Receive(receivedData, stringlength, SocketFlags.None);
 
             // The char buffer has one slot per byte. Multi-byte UTF-8 sequences leave trailing
             // '\0' chars in the returned string, and a terminating zero sent by the modeler is
             // kept as well.
-            char[] delimiter = new char[packetQueData.Length];
+            char[] chars = new char[receivedData.Length];
 
             Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
-            utf8Decoder.GetChars(packetQueData, 0, packetQueData.Length, delimiter, 0);
+            utf8Decoder.GetChars(receivedData, 0, receivedData.Length, chars, 0);
 
-            String PacketData = new String(delimiter);
+            String PacketData = new String(chars);
             return PacketData;
         }
         private int[] ReceiveInts(int byteArrayLength, bool secure)
@@ -1014,12 +1009,12 @@ namespace JalnoRia
 
             /***** Message Structure *****/
             get_database_cmd_struct packet = new get_database_cmd_struct();
-            packet.cmd = 5;
+            packet.cmd = (byte)TCP_CMD.Get_Database_String;
 
             packet.tag = 0;                                   // MSB*256 + LSB for packet number if desired, otherwise 0
             packet.msb_packet_length = 0;
             packet.lsb_packet_length = 0x08;                  // low order 8 bits of length
-            packet.Database_id = 28; 
+            packet.Database_id = (int)TABLE_ID.USER_SECURITY; 
             packet.Database_key = 0;
 
             /***** TCP Stuff *****/
@@ -1045,12 +1040,12 @@ namespace JalnoRia
                 byte[] MessageBytes = new byte[1024];
                 int num = sendSocket.Receive(MessageBytes);
 
-                char[] delimiter = new char[num];
+                char[] chars = new char[num];
 
                 Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
-                utf8Decoder.GetChars(MessageBytes, 0, num, delimiter, 0);
+                utf8Decoder.GetChars(MessageBytes, 0, num, chars, 0);
 
-                String message = new String(delimiter);
+                String message = new String(chars);
                 return message;
             }
 

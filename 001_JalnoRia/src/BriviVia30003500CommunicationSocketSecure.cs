@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Text;
 
 namespace JalnoRia
@@ -139,7 +138,7 @@ namespace JalnoRia
             {
                 // Blocks until exactly bytesToReceive bytes arrive or the 20 s read idle limit
                 // passes; the caller's buffer is replaced by the returned array.
-                buffer = m_socket.ReceiveBytesN((UInt32)bytesToReceive);
+                buffer = m_socket.ReceiveBytesN(bytesToReceive);
                 return (buffer.Length);
             }
             catch

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Chilkat;
 using System.Net;
-using System.Windows;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 
 namespace JalnoRia
@@ -146,7 +143,7 @@ namespace JalnoRia
             public byte msb_packet_length;
             public byte lsb_packet_length;
 
-            // database identification - cdecoded in big-endian rder, convert to little endian
+            // database identification - coded in big-endian byte order, convert to little endian
             private Int32 database_id;
             /// <summary>
             /// The setter stores the value byte-swapped; for example 1 becomes 0x01000000 in the
@@ -181,7 +178,7 @@ namespace JalnoRia
             public byte msb_packet_length;
             public byte lsb_packet_length;
 
-            // database identification - cdecoded in big-endian rder, convert to little endian
+            // database identification - coded in big-endian byte order, convert to little endian
             private Int32 database_id;
             public Int32 Database_id
             {
@@ -422,7 +419,7 @@ namespace JalnoRia
             CI_SUPPORT_MELT_SECONDS = 61,
             CI_PART_MELT_UMB_SECONDS = 62,
             CI_MATERIAL_SELECT = 70,
-            CI_MATERIAL_CONFIGUATION = 71,
+            CI_MATERIAL_CONFIGURATION = 71,
 
             CI_PH_PURGING = 80,
             CI_PH_MAINTENANCE = 81,
@@ -574,7 +571,7 @@ namespace JalnoRia
         }
 
         /// <summary>
-        /// Structure of a command packe
+        /// Structure of a command acknowledgement
         /// </summary>
         public struct commandAck
         {
@@ -586,7 +583,7 @@ namespace JalnoRia
             public UInt16 responseLength;
         }
         /// <summary>
-        /// Structure of a command packe
+        /// Structure of a command packet
         /// </summary>
         public struct cmd_struct
         {

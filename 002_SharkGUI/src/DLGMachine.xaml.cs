@@ -169,7 +169,7 @@ namespace SharkGUI
                     break;
             }
             // Sent on every pick, even when the operator re-selects the current mode.
-            _settingsThread.setMaterialConfiguation(machineResult);
+            _settingsThread.setMaterialConfiguration(machineResult);
         }
         #endregion Private Methods
 

@@ -463,42 +463,42 @@ namespace SharkGUI
                     BriviViaMaterialInformation materialInfo = null;
                     if (Cubby1Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(2);
+                        materialInfo = comObj.GetModelerMaterialInformation(2);
                         Cubby1Recieved(this, materialInfo);
                     }
                     if (Cubby2Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(3);
+                        materialInfo = comObj.GetModelerMaterialInformation(3);
                         Cubby2Recieved(this, materialInfo);
                     }
                     if (Cubby5Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(4);
+                        materialInfo = comObj.GetModelerMaterialInformation(4);
                         Cubby5Recieved(this, materialInfo);
                     }
                     if (Cubby6Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(5);
+                        materialInfo = comObj.GetModelerMaterialInformation(5);
                         Cubby6Recieved(this, materialInfo);
                     }
                     if (Cubby3Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(10);
+                        materialInfo = comObj.GetModelerMaterialInformation(10);
                         Cubby3Recieved(this, materialInfo);
                     }
                     if (Cubby4Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(11);
+                        materialInfo = comObj.GetModelerMaterialInformation(11);
                         Cubby4Recieved(this, materialInfo);
                     }
                     if (Cubby7Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(12);
+                        materialInfo = comObj.GetModelerMaterialInformation(12);
                         Cubby7Recieved(this, materialInfo);
                     }
                     if (Cubby8Recieved != null)
                     {
-                        materialInfo = comObj.GetModelermMaterialInformation(13);
+                        materialInfo = comObj.GetModelerMaterialInformation(13);
                         Cubby8Recieved(this, materialInfo);
                     }
 

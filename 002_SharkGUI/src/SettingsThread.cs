@@ -162,18 +162,18 @@ namespace SharkGUI
       /// sets bay operation mode for bay configuration
       /// </summary>
       /// <param name="set">0=disable, 1=element, 2=shell, 3=all</param>
-      public void setMaterialConfiguation( int set )
+      public void setMaterialConfiguration( int set )
       {
           BriviVia30003500Communication comm = new BriviVia30003500Communication(preferences.PrinterConnection);
           Lock();
           try
           {
               comm.Connect(false);
-              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGUATION, set );
+              comm.SetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGURATION, set );
           }
           catch (Exception ex)
           {
-              Debug.WriteLine("Modeler Connection failed(setMaterialConfiguation): '" + ex.Message + "'");
+              Debug.WriteLine("Modeler Connection failed(setMaterialConfiguration): '" + ex.Message + "'");
           }
           finally {
               comm.Close(false);
@@ -732,7 +732,7 @@ namespace SharkGUI
                         {
                             this.upgradeProRecieved(this, new IntEventArgs(loc));
                         }
-                        loc = comm.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGUATION); //machine configuration
+                        loc = comm.GetModelerParameter(JalnoRiaEnums.COMMUNICATION_INTS.CI_MATERIAL_CONFIGURATION); //machine configuration
                         if (this.machineConfigurationRecieved != null)
                         {
                             this.machineConfigurationRecieved(this, new IntEventArgs(loc));

@@ -116,7 +116,7 @@ namespace Program.Tests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                Assert.Equal(75.5, _pcom.GetModelermMaterialInformation(2).level);
+                Assert.Equal(75.5, _pcom.GetModelerMaterialInformation(2).level);
                 Assert.Equal(0.25, _pcom.GetJobInformation(1001).TotalWeightPart);
             }
             finally

@@ -187,7 +187,7 @@ namespace Program.Tests
         public void MaterialModeSetOnTheMachineScreenIsReadBack()
         {
             // DLGMachine sends Lower as 2.
-            _modeler.Call(() => _settings.setMaterialConfiguation(2));
+            _modeler.Call(() => _settings.setMaterialConfiguration(2));
             Assert.Equal("2", _modeler.Get("ci.71"));
             Assert.Equal(2, NextPass()["machineConfigurationRecieved"]);
         }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.IO;
 
 namespace JalnoRia
 {
@@ -333,7 +331,7 @@ namespace JalnoRia
             // Create the ping message
             byte[] packet = new byte[4];
             // Four-byte discovery ping; the byte values are fixed by the printer protocol.
-            packet[0] = 0x44;
+            packet[0] = (byte)JalnoRiaEnums.TCP_CMD.Get_Modeler_Type_Info;
             packet[1] = 0x00;
             packet[2] = 0x00;
             packet[3] = 0x00;
